@@ -1,0 +1,6 @@
+namespace StoreExecution.Models.Request_STORECHECK_PDVINFO
+{
+    public class Counters
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace StoreExecution.Models
+{
+    public enum EstudioEnum
+    {
+        Talvatec = 5,
+        Demo = 6
+    }   
+}

@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+
+namespace StoreExecution.Models.RequestModels.SEMAFOROS
+{ 
+    public partial class Result
+    {
+        [JsonProperty("noteList")]
+        public NoteList[] NoteList { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace StoreExecution.Interfaces
+{
+    public interface ISQLitePlatform
+    {
+        SQLite.SQLiteConnection GetConnection();
+        SQLite.SQLiteAsyncConnection GetConnectionAsync();
+    }
+}

@@ -1,0 +1,30 @@
+namespace StoreExecution.Models.Request_DATOSUSUARIO
+{
+    using System.Globalization;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using StoreExecution.Models.Request_STORECHECK_ALERTAS;
+    using StoreExecution.Servicios;
+  
+
+
+    public static class Serialize
+    {
+        public static string ToJson(this Request_DatosUsuario self) =>
+            self != null? JsonConvert.SerializeObject(self, Converter.Settings):
+            string.Empty;
+    }
+
+    internal static class Converter
+    {
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
+            DateParseHandling = DateParseHandling.None,
+            Converters =
+            {
+                new IsoDateTimeConverter { DateTimeStyles = DateTimeStyles.AssumeUniversal }
+            },
+        };
+    }
+}

@@ -1,0 +1,28 @@
+namespace StoreExecution.Models.Request_STORECHECK_GALERIA
+{
+    using System.Globalization;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using StoreExecution.Servicios;
+   
+
+    public static class Serialize
+    {
+        public static string ToJson(this Request_StoreCkeck_Galeria self) =>
+            self != null? JsonConvert.SerializeObject(self, Converter.Settings):
+            string.Empty;
+    }
+
+    internal static class Converter
+    {
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
+            DateParseHandling = DateParseHandling.None,
+            Converters =
+            {
+                new IsoDateTimeConverter { DateTimeStyles = DateTimeStyles.AssumeUniversal }
+            },
+        };
+    }
+}

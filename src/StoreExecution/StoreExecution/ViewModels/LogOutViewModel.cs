@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace StoreExecution.ViewModels
+{
+    public class LogOutViewModel : ContentPage
+    {
+        #region Constructores
+        public LogOutViewModel()
+        {
+        }
+        #endregion
+    }
+}

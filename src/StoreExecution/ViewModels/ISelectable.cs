@@ -1,0 +1,12 @@
+using System.Windows.Input;
+
+namespace StoreExecution.ViewModels
+{
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+
+        ICommand SelectCommand { get; set; }
+    }
+
+}
