@@ -3366,7 +3366,7 @@ namespace StoreExecution.Servicios
 
         }
 
-        public void Mt_Insert_TB_StoreCheck_Alertas(Request_STORECHECK_ALERTAS.List[] list, string interviewid)
+        public void Mt_Insert_TB_StoreCheck_Alertas(Models.Request_STORECHECK_ALERTAS.List[] list, string interviewid)
         {
             try
             {

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace StoreExecution.Models.Request_STORECHECK_PDVINFO
 {
-    public class Request_StoreCkeck_PdVinfo
+    public partial class RequestStoreCkeckPdVinfo
     {
         [JsonProperty("counters")]
         public Counters Counters { get; set; }

@@ -127,7 +127,7 @@ namespace StoreExecution.ViewModels
                 {
                     for (int a = 0; a < ListaOpciones.Count; a++)
                     {
-                        if (ListaOpciones[a].Equals("CantidadAlertas"))
+                        if (ListaOpciones[a].Equals("Cantidad Alertas"))
                         {
                             ListaOpciones.RemoveAt(a);
                         }

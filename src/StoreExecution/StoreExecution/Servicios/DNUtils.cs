@@ -121,7 +121,7 @@ namespace StoreExecution.Servicios
 
         #region "Validar Repsuesta"
 
-		public static bool IsNumeric(string nota)
+		public static bool IsNumeric(this string nota)
 		{
 			try
 			{
@@ -163,7 +163,7 @@ namespace StoreExecution.Servicios
 
         #endregion
 
-        public static async Task<QueryRequest> MT_CreaQueryRequest(List<TB_Filtro> _ListaFiltros, string _NombrePantalla)
+        public static async Task<QueryRequest> MT_CreaQueryRequest(this List<TB_Filtro> _ListaFiltros, string _NombrePantalla)
         {
             QueryRequest ObjRequest = new QueryRequest();
 
@@ -238,7 +238,7 @@ namespace StoreExecution.Servicios
             }
         }
 
-        public static String FirstCharToUpper(String input)
+        public static String FirstCharToUpper(this String input)
         {
             if (!string.IsNullOrEmpty(input))
             {

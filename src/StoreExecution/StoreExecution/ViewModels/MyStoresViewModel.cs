@@ -363,7 +363,7 @@ namespace StoreExecution.ViewModels
             string CodSemaforo = App.DNSettings.SemaforObjectType.ToString();
 
             string sPantalla = App.DbUtiles.MT_GetOrdenPantalla(3);
-            if (App.PaginaActual == "My Stores_Detalle")
+            if (App.PaginaActual == App.DbUtiles.MT_GetOrdenPantalla(3) + "_Detalle")
             {
                 sPantalla = App.DbUtiles.MT_GetOrdenPantalla(2);
             }

@@ -379,7 +379,7 @@ namespace StoreExecution.ViewModels
                     }
                 }
 
-                if (IsDetalle && nombrePantalla == "My Stores")
+                if (IsDetalle && nombrePantalla == App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores))
                 {
                     App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores) + "_Detalle";
                     Application.Current.Properties["FiltrosDetalleMyStores"] = ListaFiltrosSeleccionados;

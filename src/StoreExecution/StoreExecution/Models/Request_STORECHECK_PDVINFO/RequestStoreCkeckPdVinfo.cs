@@ -59,6 +59,12 @@ namespace StoreExecution.Models.Request_STORECHECK_PDVINFO
 
         [JsonProperty("Gec")]
         public string Gec { get; set; }
+
+        [JsonProperty("alertas")]
+        public int Alertas { get; set; }
+
+        [JsonProperty("thumbnail")]
+        public string Thumbnail { get; set; }
     }
 
     

@@ -1,0 +1,113 @@
+// Stand-in for Xamarin.Forms.Maps: Map with its pins and visible region, Pin, Position, MapSpan, Distance (nothing is drawn).
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace Xamarin.Forms.Maps
+{
+    public enum MapType { Street, Satellite, Hybrid }
+
+    public enum PinType { Generic, Place, SavedPin, SearchResult }
+
+    public struct Position : IEquatable<Position>
+    {
+        public Position(double latitude, double longitude)
+        {
+            Latitude = Math.Min(Math.Max(latitude, -90.0), 90.0);
+            Longitude = Math.Min(Math.Max(longitude, -180.0), 180.0);
+        }
+
+        public double Latitude { get; }
+        public double Longitude { get; }
+
+        public bool Equals(Position other) => Latitude == other.Latitude && Longitude == other.Longitude;
+        public override bool Equals(object obj) => obj is Position p && Equals(p);
+        public override int GetHashCode() => HashCode.Combine(Latitude, Longitude);
+        public static bool operator ==(Position a, Position b) => a.Equals(b);
+        public static bool operator !=(Position a, Position b) => !a.Equals(b);
+        public override string ToString() => FormattableString.Invariant($"{Latitude:0.######},{Longitude:0.######}");
+    }
+
+    public struct Distance : IEquatable<Distance>
+    {
+        const double MetersPerMile = 1609.344;
+        const double MetersPerKilometer = 1000.0;
+
+        public Distance(double meters) { Meters = meters; }
+
+        public double Meters { get; }
+        public double Kilometers => Meters / MetersPerKilometer;
+        public double Miles => Meters / MetersPerMile;
+
+        public static Distance FromMeters(double meters) => new Distance(meters);
+        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * MetersPerKilometer);
+        public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
+
+        public bool Equals(Distance other) => Meters == other.Meters;
+        public override bool Equals(object obj) => obj is Distance d && Equals(d);
+        public override int GetHashCode() => Meters.GetHashCode();
+        public override string ToString() => FormattableString.Invariant($"{Meters:0.##} m");
+    }
+
+    public sealed class MapSpan
+    {
+        const double EarthCircumferenceKm = 40075.0;
+
+        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
+        {
+            Center = center;
+            LatitudeDegrees = Math.Min(Math.Max(latitudeDegrees, 8.993216059187306E-05), 90.0);
+            LongitudeDegrees = Math.Min(Math.Max(longitudeDegrees, 8.993216059187306E-05), 180.0);
+        }
+
+        public Position Center { get; }
+        public double LatitudeDegrees { get; }
+        public double LongitudeDegrees { get; }
+        public Distance Radius => Distance.FromKilometers(Math.Min(LatitudeDegrees, LongitudeDegrees) / 360.0 * EarthCircumferenceKm / 2);
+
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius)
+        {
+            var degrees = radius.Kilometers * 2 / EarthCircumferenceKm * 360.0;
+            var lonDegrees = degrees / Math.Max(Math.Cos(center.Latitude * Math.PI / 180.0), 1e-6);
+            return new MapSpan(center, degrees, lonDegrees);
+        }
+
+        public override string ToString() => $"{Center} ±{Radius}";
+    }
+
+    public class Pin : Element
+    {
+        public PinType Type { get; set; }
+        public Position Position { get; set; }
+        public string Label { get; set; }
+        public string Address { get; set; }
+        public new object Id { get; set; }
+
+        public override string ToString() => $"{Label} ({Position})";
+    }
+
+    public class Map : View
+    {
+        public static readonly BindableProperty MapTypeProperty = BindableProperty.Create("MapType", typeof(MapType), typeof(Map), default(MapType));
+
+        readonly ObservableCollection<Pin> _pins = new ObservableCollection<Pin>();
+
+        public Map() { }
+
+        public Map(MapSpan region) { VisibleRegion = region; }
+
+        public MapType MapType { get => (MapType)GetValue(MapTypeProperty); set => SetValue(MapTypeProperty, value); }
+
+        public IList<Pin> Pins => _pins;
+
+        /// <summary>The region last moved to.</summary>
+        public MapSpan VisibleRegion { get; private set; }
+
+        public void MoveToRegion(MapSpan mapSpan)
+        {
+            VisibleRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
+            OnPropertyChanged(nameof(VisibleRegion));
+        }
+    }
+}

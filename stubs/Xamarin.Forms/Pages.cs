@@ -1,0 +1,405 @@
+// Stand-in for Xamarin.Forms: pages (Page, ContentPage, NavigationPage, MasterDetailPage, TabbedPage) and INavigation, with Appearing/Disappearing as the platform sends them.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Xamarin.Forms
+{
+    public interface INavigation
+    {
+        IReadOnlyList<Page> ModalStack { get; }
+        IReadOnlyList<Page> NavigationStack { get; }
+        void InsertPageBefore(Page page, Page before);
+        Task<Page> PopAsync();
+        Task<Page> PopAsync(bool animated);
+        Task<Page> PopModalAsync();
+        Task<Page> PopModalAsync(bool animated);
+        Task PopToRootAsync();
+        Task PopToRootAsync(bool animated);
+        Task PushAsync(Page page);
+        Task PushAsync(Page page, bool animated);
+        Task PushModalAsync(Page page);
+        Task PushModalAsync(Page page, bool animated);
+        void RemovePage(Page page);
+    }
+
+    /// <summary>The Navigation of an element: resolved when called, so it can be taken before the page is in a NavigationPage.</summary>
+    internal sealed class NavigationProxy : INavigation
+    {
+        readonly Element _owner;
+
+        public NavigationProxy(Element owner) { _owner = owner; }
+
+        NavigationPage FindNavigationPage()
+        {
+            for (var e = _owner; e != null; e = e.Parent)
+                if (e is NavigationPage np) return np;
+            return null;
+        }
+
+        NavigationPage RequireNavigationPage(string operation)
+            => FindNavigationPage() ?? throw new InvalidOperationException(operation + " is not supported globally on Android, please use a NavigationPage.");
+
+        Application App => _owner.FindApplication() ?? Application.Current
+            ?? throw new InvalidOperationException("There is no Application for modal navigation.");
+
+        bool IsDetached => _owner.FindApplication() == null;
+
+        public IReadOnlyList<Page> ModalStack => Application.Current == null && _owner.FindApplication() == null ? new List<Page>() : App.ModalStack;
+
+        public IReadOnlyList<Page> NavigationStack
+            => FindNavigationPage()?.Stack.ToList() ?? (_owner is Page p ? new List<Page> { p } : new List<Page>());
+
+        public void InsertPageBefore(Page page, Page before) => RequireNavigationPage("InsertPageBefore").InsertPageBefore(page, before);
+        public void RemovePage(Page page) => RequireNavigationPage("RemovePage").RemovePage(page);
+
+        public Task<Page> PopAsync() => PopAsync(true);
+
+        public Task<Page> PopAsync(bool animated)
+        {
+            var np = FindNavigationPage();
+            if (np == null && IsDetached) return Task.FromResult<Page>(null);
+            return (np ?? RequireNavigationPage("PopAsync")).PopAsync(animated);
+        }
+
+        public Task PopToRootAsync() => PopToRootAsync(true);
+        public Task PopToRootAsync(bool animated) => RequireNavigationPage("PopToRootAsync").PopToRootAsync(animated);
+
+        public Task PushAsync(Page page) => PushAsync(page, true);
+        public Task PushAsync(Page page, bool animated) => RequireNavigationPage("PushAsync").PushAsync(page, animated);
+
+        public Task<Page> PopModalAsync() => PopModalAsync(true);
+        public Task<Page> PopModalAsync(bool animated) => Task.FromResult(App.PopModal());
+
+        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
+        public Task PushModalAsync(Page page, bool animated)
+        {
+            App.PushModal(page);
+            return Task.CompletedTask;
+        }
+    }
+
+    public class Page : VisualElement
+    {
+        public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(Page), null);
+        public static readonly BindableProperty IconProperty = BindableProperty.Create("Icon", typeof(FileImageSource), typeof(Page), default(FileImageSource));
+        public static readonly BindableProperty PaddingProperty = BindableProperty.Create("Padding", typeof(Thickness), typeof(Page), default(Thickness));
+        public static readonly BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(Page), false);
+
+        readonly ElementCollection<ToolbarItem> _toolbarItems;
+        bool _hasAppeared;
+
+        public Page()
+        {
+            _toolbarItems = new ElementCollection<ToolbarItem>(this);
+        }
+
+        public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
+        public FileImageSource Icon { get => (FileImageSource)GetValue(IconProperty); set => SetValue(IconProperty, value); }
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+        public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
+        public IList<ToolbarItem> ToolbarItems => _toolbarItems;
+
+        /// <summary>True between Appearing and Disappearing.</summary>
+        public bool HasAppeared => _hasAppeared;
+
+        public event EventHandler Appearing;
+        public event EventHandler Disappearing;
+
+        protected virtual void OnAppearing() { }
+        protected virtual void OnDisappearing() { }
+
+        /// <summary>The inner page shown with this one (NavigationPage: CurrentPage, MasterDetailPage: Detail, TabbedPage: CurrentPage).</summary>
+        internal virtual Page VisibleChild => null;
+
+        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(_toolbarItems);
+
+        public void SendAppearing()
+        {
+            if (_hasAppeared) return;
+            _hasAppeared = true;
+            OnAppearing();
+            Appearing?.Invoke(this, EventArgs.Empty);
+            VisibleChild?.SendAppearing();
+        }
+
+        public void SendDisappearing()
+        {
+            if (!_hasAppeared) return;
+            _hasAppeared = false;
+            VisibleChild?.SendDisappearing();
+            OnDisappearing();
+            Disappearing?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>The hardware back button; true when the page handled it.</summary>
+        public bool SendBackButtonPressed() => OnBackButtonPressed();
+
+        protected virtual bool OnBackButtonPressed()
+        {
+            // A modal page closes itself.
+            if (!(Parent is Application application) || ReferenceEquals(this, application.MainPage)) return false;
+            if (application.ModalStack.Count > 0 && ReferenceEquals(application.ModalStack[application.ModalStack.Count - 1], this))
+            {
+                application.PopModal();
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>Replaces the visible child page, sending Disappearing/Appearing when this page is shown.</summary>
+        internal void SwapVisible(Page oldPage, Page newPage)
+        {
+            if (ReferenceEquals(oldPage, newPage)) return;
+            if (_hasAppeared) oldPage?.SendDisappearing();
+            if (_hasAppeared) newPage?.SendAppearing();
+        }
+    }
+
+    [ContentProperty("Content")]
+    public class ContentPage : Page
+    {
+        public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ContentPage), null,
+            propertyChanged: (b, o, n) => ((Element)b).ReplaceChild((Element)o, (Element)n));
+
+        public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+
+        internal override IEnumerable<Element> LogicalChildren
+            => Content == null ? base.LogicalChildren : base.LogicalChildren.Concat(new Element[] { Content });
+    }
+
+    public class NavigationPage : Page
+    {
+        public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create("BarBackgroundColor", typeof(Color), typeof(NavigationPage), Color.Default);
+        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create("BarTextColor", typeof(Color), typeof(NavigationPage), Color.Default);
+
+        readonly List<Page> _stack = new List<Page>();
+
+        public NavigationPage() { }
+
+        public NavigationPage(Page root)
+        {
+            if (root == null) throw new ArgumentNullException(nameof(root));
+            _stack.Add(root);
+            AdoptChild(root);
+        }
+
+        public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
+        public Color BarTextColor { get => (Color)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
+
+        public Page CurrentPage { get { lock (_stack) return _stack.LastOrDefault(); } }
+        public Page RootPage { get { lock (_stack) return _stack.FirstOrDefault(); } }
+        public int StackDepth { get { lock (_stack) return _stack.Count; } }
+
+        internal IReadOnlyList<Page> Stack { get { lock (_stack) return _stack.ToList(); } }
+
+        internal override Page VisibleChild => CurrentPage;
+
+        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Stack);
+
+        public Task PushAsync(Page page) => PushAsync(page, true);
+
+        public Task PushAsync(Page page, bool animated)
+        {
+            if (page == null) throw new ArgumentNullException(nameof(page));
+            Page old;
+            lock (_stack)
+            {
+                if (_stack.Contains(page)) throw new InvalidOperationException("Page must not already be in the navigation stack");
+                old = _stack.LastOrDefault();
+                _stack.Add(page);
+            }
+            AdoptChild(page);
+            SwapVisible(old, page);
+            OnPropertyChanged(nameof(CurrentPage));
+            return Task.CompletedTask;
+        }
+
+        public Task<Page> PopAsync() => PopAsync(true);
+
+        public Task<Page> PopAsync(bool animated)
+        {
+            Page popped, now;
+            lock (_stack)
+            {
+                if (_stack.Count <= 1) return Task.FromResult<Page>(null);
+                popped = _stack[_stack.Count - 1];
+                _stack.RemoveAt(_stack.Count - 1);
+                now = _stack[_stack.Count - 1];
+            }
+            SwapVisible(popped, now);
+            ReleaseChild(popped);
+            OnPropertyChanged(nameof(CurrentPage));
+            return Task.FromResult(popped);
+        }
+
+        public Task PopToRootAsync() => PopToRootAsync(true);
+
+        public Task PopToRootAsync(bool animated)
+        {
+            List<Page> removed;
+            Page old, root;
+            lock (_stack)
+            {
+                if (_stack.Count <= 1) return Task.CompletedTask;
+                old = _stack[_stack.Count - 1];
+                root = _stack[0];
+                removed = _stack.Skip(1).ToList();
+                _stack.RemoveRange(1, _stack.Count - 1);
+            }
+            SwapVisible(old, root);
+            foreach (var p in removed) ReleaseChild(p);
+            OnPropertyChanged(nameof(CurrentPage));
+            return Task.CompletedTask;
+        }
+
+        internal void InsertPageBefore(Page page, Page before)
+        {
+            lock (_stack)
+            {
+                var i = _stack.IndexOf(before);
+                if (i < 0) throw new ArgumentException("before must be in the navigation stack");
+                _stack.Insert(i, page);
+            }
+            AdoptChild(page);
+        }
+
+        internal void RemovePage(Page page)
+        {
+            bool wasCurrent;
+            lock (_stack)
+            {
+                if (!_stack.Contains(page)) throw new ArgumentException("Page to remove must be contained on this Navigation Page");
+                if (_stack.Count == 1) throw new InvalidOperationException("Cannot remove root page when it is also the currently displayed page.");
+                wasCurrent = ReferenceEquals(_stack[_stack.Count - 1], page);
+            }
+            if (wasCurrent) { PopAsync(false); return; }
+            lock (_stack) _stack.Remove(page);
+            ReleaseChild(page);
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (CurrentPage?.SendBackButtonPressed() == true) return true;
+            if (StackDepth > 1)
+            {
+                PopAsync();
+                return true;
+            }
+            return base.OnBackButtonPressed();
+        }
+    }
+
+    public class MasterDetailPage : Page
+    {
+        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create("IsPresented", typeof(bool), typeof(MasterDetailPage), false,
+            propertyChanged: (b, o, n) => ((MasterDetailPage)b).IsPresentedChanged?.Invoke(b, EventArgs.Empty));
+        public static readonly BindableProperty MasterBehaviorProperty = BindableProperty.Create("MasterBehavior", typeof(MasterBehavior), typeof(MasterDetailPage), MasterBehavior.Default);
+        public static readonly BindableProperty IsGestureEnabledProperty = BindableProperty.Create("IsGestureEnabled", typeof(bool), typeof(MasterDetailPage), true);
+
+        Page _master;
+        Page _detail;
+
+        public Page Master
+        {
+            get => _master;
+            set
+            {
+                if (value == null) throw new ArgumentNullException(nameof(value));
+                if (ReferenceEquals(_master, value)) return;
+                ReplaceChild(_master, value);
+                _master = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public Page Detail
+        {
+            get => _detail;
+            set
+            {
+                if (value == null) throw new ArgumentNullException(nameof(value));
+                if (ReferenceEquals(_detail, value)) return;
+                var old = _detail;
+                _detail = value;
+                AdoptChild(value);
+                SwapVisible(old, value);
+                ReleaseChild(old);
+                OnPropertyChanged();
+            }
+        }
+
+        public bool IsPresented { get => (bool)GetValue(IsPresentedProperty); set => SetValue(IsPresentedProperty, value); }
+        public MasterBehavior MasterBehavior { get => (MasterBehavior)GetValue(MasterBehaviorProperty); set => SetValue(MasterBehaviorProperty, value); }
+        public bool IsGestureEnabled { get => (bool)GetValue(IsGestureEnabledProperty); set => SetValue(IsGestureEnabledProperty, value); }
+
+        public event EventHandler IsPresentedChanged;
+
+        internal override Page VisibleChild => _detail;
+
+        internal override IEnumerable<Element> LogicalChildren
+            => base.LogicalChildren.Concat(new Element[] { _master, _detail }.Where(p => p != null));
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (IsPresented)
+            {
+                IsPresented = false;
+                return true;
+            }
+            if (_detail?.SendBackButtonPressed() == true) return true;
+            return base.OnBackButtonPressed();
+        }
+    }
+
+    public class TabbedPage : Page
+    {
+        public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create("BarBackgroundColor", typeof(Color), typeof(TabbedPage), Color.Default);
+        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create("BarTextColor", typeof(Color), typeof(TabbedPage), Color.Default);
+
+        readonly ElementCollection<Page> _children;
+        Page _current;
+
+        public TabbedPage()
+        {
+            _children = new ElementCollection<Page>(this, added: p => { if (_current == null) CurrentPage = p; }, removed: p =>
+            {
+                if (ReferenceEquals(_current, p)) CurrentPage = _children.FirstOrDefault();
+            });
+        }
+
+        public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
+        public Color BarTextColor { get => (Color)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
+
+        public IList<Page> Children => _children;
+
+        public Page CurrentPage
+        {
+            get => _current;
+            set
+            {
+                if (ReferenceEquals(_current, value)) return;
+                if (value != null && !_children.Contains(value)) throw new ArgumentException("Page is not a child of this TabbedPage");
+                var old = _current;
+                _current = value;
+                SwapVisible(old, value);
+                OnPropertyChanged();
+                CurrentPageChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler CurrentPageChanged;
+
+        internal override Page VisibleChild => _current;
+
+        internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(_children);
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (_current?.SendBackButtonPressed() == true) return true;
+            return base.OnBackButtonPressed();
+        }
+    }
+}
