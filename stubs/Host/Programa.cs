@@ -32,6 +32,7 @@ namespace StoreExecution.Host
                         return 2;
                 }
             }
+            servidor = servidor?.Replace("https://", "").TrimEnd('/');
             if (string.IsNullOrEmpty(servidor))
             {
                 Console.Error.WriteLine("Falta el servidor: --server host:puerto o STOREEXECUTION_SERVER.");
@@ -40,15 +41,7 @@ namespace StoreExecution.Host
             Console.OutputEncoding = Encoding.UTF8;
 
             Plataforma.Configurar(servidor, datos, posicion, foto);
-            try
-            {
-                Plataforma.Arrancar();
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("La aplicación no arrancó: " + ex);
-                return 1;
-            }
+            Plataforma.Arrancar();
             await Telefono.EsperarAsync();
             Console.Write(Telefono.Pantalla());
 

@@ -1,5 +1,6 @@
 // Stand-in for the Android platform project (the start): the phone's screen as text, the user's touches, and the wait
-// until the app's work settles (no loading dialog, no HTTP request in flight, no change on the screen for a while).
+// until the app's work settles (no loading dialog, no HTTP request in flight, no async work of the app running, and no
+// change on the screen for a while).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -63,7 +64,7 @@ namespace StoreExecution.Host
             var fin = limite ?? Limite;
             while (true)
             {
-                await Task.Delay(50);
+                await Task.Delay(100);
                 string actual;
                 try { actual = Dibujar(new List<Accion>()); }
                 catch (Exception ex) { actual = "error: " + ex.Message + reloj.ElapsedTicks; }
@@ -151,7 +152,18 @@ namespace StoreExecution.Host
         public static string Pantalla()
         {
             var acciones = new List<Accion>();
-            var texto = new StringBuilder(Dibujar(acciones));
+            string dibujo;
+            try
+            {
+                dibujo = Dibujar(acciones);
+            }
+            catch (Exception)
+            {
+                // The app changed the screen while it was read: read it again.
+                acciones.Clear();
+                dibujo = Dibujar(acciones);
+            }
+            var texto = new StringBuilder(dibujo);
             ultimas = acciones;
             var registro = UserDialogs.Log;
             if (vistos > registro.Count)
@@ -216,11 +228,11 @@ namespace StoreExecution.Host
             }
 
             if (pagina is ContentPage contenido)
-                Vista(contenido.Content, sb, acciones, 0, pagina, nombres);
+                Vista(contenido.Content, sb, acciones, 0, nombres);
             return sb.ToString();
         }
 
-        static void Vista(View vista, StringBuilder sb, List<Accion> acciones, int nivel, Page pagina, Dictionary<object, string> nombres)
+        static void Vista(View vista, StringBuilder sb, List<Accion> acciones, int nivel, Dictionary<object, string> nombres)
         {
             if (vista == null || !vista.IsVisible)
                 return;
@@ -242,7 +254,7 @@ namespace StoreExecution.Host
                     return;
                 case Entry entrada:
                     var valor = entrada.IsPassword ? new string('*', (entrada.Text ?? "").Length) : entrada.Text;
-                    var etiquetaEntrada = "entrada " + (nombre ?? "") + " = \"" + valor + "\""
+                    var etiquetaEntrada = "entrada " + (nombre != null ? nombre + " " : "") + "= \"" + valor + "\""
                         + (string.IsNullOrEmpty(entrada.Placeholder) ? "" : " (" + entrada.Placeholder + ")") + inactivo;
                     Agregar(sb, acciones, nivel, "entrada", nombre ?? entrada.Placeholder, etiquetaEntrada, vista, null);
                     return;
@@ -290,7 +302,7 @@ namespace StoreExecution.Host
                     interior = nivel + 1;
                 }
                 foreach (var v in aparte)
-                    Vista(v, sb, acciones, interior, pagina, nombres);
+                    Vista(v, sb, acciones, interior, nombres);
                 return;
             }
             // Plain texts side by side (a horizontal stack, a row of a grid) share a line.
@@ -318,7 +330,7 @@ namespace StoreExecution.Host
                     if (textos.Count > 0)
                         Linea(sb, nivel, string.Join("  ", textos));
                     textos.Clear();
-                    Vista(hijo, sb, acciones, nivel, pagina, nombres);
+                    Vista(hijo, sb, acciones, nivel, nombres);
                 }
                 if (textos.Count > 0)
                     Linea(sb, nivel, string.Join("  ", textos));
@@ -529,7 +541,7 @@ namespace StoreExecution.Host
             {
                 foreach (var campo in tipo.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    if (!typeof(Element).IsAssignableFrom(campo.FieldType) && !typeof(ToolbarItem).IsAssignableFrom(campo.FieldType))
+                    if (!typeof(Element).IsAssignableFrom(campo.FieldType))
                         continue;
                     var valor = campo.GetValue(dueno);
                     if (valor != null && !nombres.ContainsKey(valor) && !campo.Name.Contains("<"))
@@ -551,6 +563,12 @@ namespace StoreExecution.Host
             return candidatas.FirstOrDefault(a => string.Equals(a.Nombre, nombreOTexto, StringComparison.OrdinalIgnoreCase))
                 ?? candidatas.FirstOrDefault(a => string.Equals(Limpio(a.Texto), nombreOTexto, StringComparison.OrdinalIgnoreCase))
                 ?? candidatas.FirstOrDefault(a => a.Texto.IndexOf(nombreOTexto, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        /// <summary>The element behind what the user means on the screen (see Buscar), as T.</summary>
+        public static T Elemento<T>(string nombreOTexto) where T : class
+        {
+            return Buscar(nombreOTexto)?.Elemento as T;
         }
 
         static string Limpio(string texto)

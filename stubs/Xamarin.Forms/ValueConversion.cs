@@ -127,7 +127,8 @@ namespace Xamarin.Forms
             }
             if (IsNumeric(target))
             {
-                if (s.EndsWith(".", StringComparison.Ordinal) || s == "-0" && target != typeof(int) && target != typeof(long)) return false;
+                // as Xamarin.Forms: "1." and "-0" are not taken while they are being typed
+                if ((s.EndsWith(".", StringComparison.Ordinal) || s == "-0") && (target == typeof(double) || target == typeof(float) || target == typeof(decimal))) return false;
                 result = System.Convert.ChangeType(s, target, Inv);
                 return true;
             }
@@ -145,7 +146,6 @@ namespace Xamarin.Forms
             if (target == typeof(Uri)) { result = new Uri(s, UriKind.RelativeOrAbsolute); return true; }
             if (target == typeof(TimeSpan)) { result = TimeSpan.Parse(s, Inv); return true; }
             if (target == typeof(DateTime)) { result = DateTime.Parse(s, Inv); return true; }
-            if (target == typeof(Keyboard)) return false;
             return false;
         }
 

@@ -1,5 +1,4 @@
-// Stand-in for Xamarin.Forms.Xaml: the run-time XAML loader behind InitializeComponent (elements, attributes, property elements,
-// content properties, resources, markup extensions, name scopes, DataTemplates, event handlers).
+// Stand-in for Xamarin.Forms.Xaml: the run-time XAML loader behind InitializeComponent (tree, properties, resources, markup, names, templates, events).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
