@@ -27,6 +27,9 @@ namespace StoreExecution.Tests
         public static async Task<App> Arrancar()
         {
             await Servidor;
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+            Telefono.CerrarAlertas();
+            Plugin.Connectivity.CrossConnectivity.Current.ForcedState = null;
             var app = Plataforma.Arrancar();
             await Telefono.EsperarAsync();
             Telefono.Pantalla();
