@@ -246,7 +246,7 @@ namespace StoreExecution.Views
 
         protected override void OnAppearing()
         {
-            App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla((int)TipoPantallaEnum.MyDashBoard);
+            App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla(2);
             base.OnAppearing();
         }
 

@@ -97,6 +97,9 @@ namespace StoreExecution.Server
 
         public void MarcarVista(Usuario u, long entrevistaId) => _vistas[(u.Id, entrevistaId)] = true;
 
+        /// <summary>Makes a seen notification pending again.</summary>
+        public void OlvidarVista(Usuario u, long entrevistaId) => _vistas.TryRemove((u.Id, entrevistaId), out _);
+
         #region Screens, catalogue, semaphores
         JsonArray Pantallas(Estudio e) => new JsonArray(_d.Pantallas.Select(p => (JsonNode)new JsonObject
         {
@@ -154,16 +157,16 @@ namespace StoreExecution.Server
         #endregion
 
         #region Filters and scores
-        /// <summary>The study's interviews that pass the request's filters (AND across types, OR within one); the latest wave when none is chosen.</summary>
+        /// <summary>The study's interviews that pass the request's filters (AND across types and levels, OR within one level); the latest wave when none is chosen.</summary>
         List<Entrevista> Filtrar(Estudio e, Consulta c, bool soloOla = true)
         {
             var lista = _d.Entrevistas.Where(x => x.EstudioId == e.Id);
-            foreach (var grupo in c.Filtros.GroupBy(f => f.Tipo))
+            foreach (var grupo in c.Filtros.GroupBy(f => (f.Tipo, f.Nivel)))
             {
-                if (grupo.Key == 13 && !soloOla) continue;
-                if (!Conocido(grupo.Key)) continue;
+                if (grupo.Key.Tipo == 13 && !soloOla) continue;
+                if (!Conocido(grupo.Key.Tipo)) continue;
                 var ids = grupo.Select(f => f.Id).ToHashSet();
-                lista = lista.Where(x => Claves(x, grupo.Key).Any(ids.Contains));
+                lista = lista.Where(x => Claves(x, grupo.Key.Tipo).Any(ids.Contains));
             }
             if (soloOla && !c.Filtros.Any(f => f.Tipo == 13) && e.Olas.Count > 0)
             {

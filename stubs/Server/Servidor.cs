@@ -75,6 +75,10 @@ namespace StoreExecution.Server
 
         public async Task Detener() => await _app.StopAsync();
 
+        /// <summary>The notification of that interview is pending again for the user with that email (as in the data file).</summary>
+        public void NotificacionPendiente(string correo, long interviewId) =>
+            _consultas.OlvidarVista(_datos.Usuarios.First(u => u.Correo == correo), interviewId);
+
         /// <summary>Completes when the process is asked to stop (Ctrl+C, SIGTERM).</summary>
         public Task Esperar() => _app.WaitForShutdownAsync();
 

@@ -325,7 +325,12 @@ namespace Xamarin.Forms
                 var old = _detail;
                 _detail = value;
                 AdoptChild(value);
-                SwapVisible(old, value);
+                // Android's renderer shows a replaced detail after the current work of the main thread (it posts it).
+                var hilo = System.Threading.SynchronizationContext.Current;
+                if (old != null && hilo != null)
+                    hilo.Post(_ => SwapVisible(old, value), null);
+                else
+                    SwapVisible(old, value);
                 ReleaseChild(old);
                 OnPropertyChanged();
             }

@@ -124,12 +124,13 @@ namespace StoreExecution.ViewModels
             }
             if (resumPDVs == null)
                 return;
-            DateTime FechaActualizacion = resumPDVs.Fecha_Actualizacion;
-            this.FechaActualizacion = FechaActualizacion;
+            DateTime FechaActualizacion = this.FechaActualizacion;
+            this.FechaActualizacion = resumPDVs.Fecha_Actualizacion;
             if ((DateTime.Now.Subtract(resumPDVs.Fecha_Actualizacion)).TotalHours > 24)
             {
                 ColorLastUpTime = "Red";
-                Refrescar(false);
+                if (FechaActualizacion != resumPDVs.Fecha_Actualizacion)
+                    Refrescar(false);
             }
         }
     }

@@ -178,6 +178,7 @@ namespace StoreExecution.ViewModels
                 if (DNUtils.IsConnected())
                 {
                     GaleriaConsultada = false;
+                    AlertasConsultada = false;
                    
                     using (UserDialogs.Instance.Loading($"Consultando Detalle {Interviewid}", null, null, true, MaskType.Black))
                     {
