@@ -18,16 +18,16 @@ namespace StoreExecution.Tests
         {
             await Pasos.Abrir("Tiendas");
             await Pasos.Filtrar();
-            await Pasos.Tocar("Tienda la esquina");
+            await Entorno.Tocar("Tienda la esquina");
             Assert.IsType<StoreCheckPage>(Telefono.PaginaActual());
             return Pasos.Modelo<StoreCheckViewModel>();
         }
 
         static async Task Buscar(string interviewId)
         {
-            await Pasos.Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             Assert.Null(Telefono.Escribir("txtBuscar", interviewId));
-            await Pasos.Tocar("Buscar");
+            await Entorno.Tocar("Buscar");
         }
 
         /// <summary>A tap on a button or a tappable view of the page on top.</summary>
@@ -81,7 +81,7 @@ namespace StoreExecution.Tests
             Assert.Equal(1012005, popup.PDVInfo.InterviewId);
             Assert.Equal(new[] { "1 Producto agotado: Gaseosa Cola 400 ml", "2 Precio por encima del sugerido: Gaseosa Cola 400 ml",
                 "3 Precio por encima del sugerido: Agua sin gas 600 ml" }, popup.ListaAlertas.Select(a => a.OrdenId + " " + a.Item));
-            await Pasos.Tocar("Salir");
+            await Entorno.Tocar("Salir");
             Assert.IsType<StoreCheckPage>(Telefono.PaginaActual());
 
             // An interview without alerts hides the button; another one shows its own alerts.
@@ -94,14 +94,14 @@ namespace StoreExecution.Tests
             Assert.Equal("Supermercado Laureles", popup.PDVInfo.Nombre);
             Assert.Equal(new[] { "1 Producto agotado: Agua sin gas 600 ml", "2 Material POP ausente: Afiche de temporada" },
                 popup.ListaAlertas.Select(a => a.OrdenId + " " + a.Item));
-            await Pasos.Tocar("Salir");
+            await Entorno.Tocar("Salir");
         }
 
         [Fact]
         public async Task GaleriaDeFotosConVistaPreviaYDeOtraInterview()
         {
             await AbrirDetalle();
-            await Pasos.Tocar("Foto Galería");
+            await Entorno.Tocar("Foto Galería");
             Assert.IsType<PhotoGalleryPage>(Telefono.PaginaActual());
             var galeria = Pasos.Modelo<PhotoGalleryViewModel>();
             Assert.Equal(new[] { "/imagenes/miniaturas/1012005/1.png", "/imagenes/miniaturas/1012005/2.png" },
@@ -115,14 +115,14 @@ namespace StoreExecution.Tests
             await TocarVista(imagenes[2]);
             Assert.Equal("Nevera", galeria.PreviewImagen.PreviewImagenTxt);
             Assert.EndsWith("/imagenes/fotos/1012005/2.png", ((UriImageSource)vista.Source).Uri.ToString());
-            await Pasos.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
 
             await Buscar("1012006");
-            await Pasos.Tocar("Foto Galería");
+            await Entorno.Tocar("Foto Galería");
             galeria = Pasos.Modelo<PhotoGalleryViewModel>();
             Assert.Equal(new[] { "Fachada del punto de venta", "Nevera", "Góndola principal" }, galeria.PdvPhotos.Select(f => f.PhotoName));
             Assert.All(galeria.PdvPhotos, f => Assert.Contains("/imagenes/fotos/1012006/", f.PhotoUrl));
-            await Pasos.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
         }
 
         [Fact]
@@ -141,10 +141,10 @@ namespace StoreExecution.Tests
             await Buscar("12345678901");
             Assert.Contains("[Alert] Store Execution: Número de interview no válido para consulta.", Telefono.Pantalla());
             Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single().Nombre);
-            await Pasos.Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             Assert.True(vm.PopupBuscarVisible);
             Assert.Null(Telefono.Escribir("txtBuscar", "1012001"));
-            await Pasos.Tocar("Cancelar");
+            await Entorno.Tocar("Cancelar");
             Assert.False(vm.PopupBuscarVisible);
             Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single().Nombre);
         }

@@ -36,6 +36,16 @@ namespace StoreExecution.Tests
             return app;
         }
 
+        /// <summary>A touch or entry of the user (null when done), then the wait for the app's work, with any alert closed first.</summary>
+        public static async Task Tocar(Func<string> accion)
+        {
+            Telefono.CerrarAlertas();
+            Assert.Null(accion());
+            Assert.True(await Telefono.EsperarAsync());
+        }
+
+        public static Task Tocar(string nombre) => Tocar(() => Telefono.Tocar(nombre));
+
         /// <summary>Starts the app on the login page and signs in with that user's email and password.</summary>
         public static async Task<string> Ingresar(string correo, string clave)
         {

@@ -19,15 +19,6 @@ namespace StoreExecution.Tests
         const string Clave = "Sabana2025";
 
         #region Pasos
-        static async Task Hacer(Func<string> accion)
-        {
-            Telefono.CerrarAlertas();
-            Assert.Null(accion());
-            Assert.True(await Telefono.EsperarAsync());
-        }
-
-        static Task Tocar(string nombre) => Hacer(() => Telefono.Tocar(nombre));
-
         /// <summary>The rows of the filters popup on top: the filter and its trash button.</summary>
         static List<(EntryFilter Filtro, Button Basura)> Filas()
         {
@@ -46,19 +37,19 @@ namespace StoreExecution.Tests
         static Task TocarFila(string titulo)
         {
             var fila = Fila(titulo);
-            return Hacer(() => { HiloPrincipal.Ejecutar(() => fila.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(fila)); return null; });
+            return Entorno.Tocar(() => { HiloPrincipal.Ejecutar(() => fila.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(fila)); return null; });
         }
 
         static async Task Elegir(string titulo, string valor)
         {
             await TocarFila(titulo);
-            await Tocar(valor);
+            await Entorno.Tocar(valor);
         }
 
         static async Task Basura(string titulo)
         {
             var boton = Filas().Single(f => f.Filtro.Titulo == titulo).Basura;
-            await Hacer(() => { HiloPrincipal.Ejecutar(boton.SendClicked); return null; });
+            await Entorno.Tocar(() => { HiloPrincipal.Ejecutar(boton.SendClicked); return null; });
         }
 
         static string[] Notas(IEnumerable<Categories> categorias) => categorias
@@ -69,9 +60,9 @@ namespace StoreExecution.Tests
         public async Task FiltrosDeLaPantallaConDefectosHijosBasuraLimpiarCancelarYConsultar()
         {
             await Entorno.Ingresar(Ana, Clave);
-            await Hacer(() => Telefono.Menu("Tiendas Evaluadas"));
+            await Entorno.Tocar(() => Telefono.Menu("Tiendas Evaluadas"));
             var tiendas = Telefono.PaginaActual();
-            await Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             Assert.Equal("Filtros para Consulta", Telefono.PaginaActual().Title);
             Assert.Equal(new[] { "Ola*=Ola 2 - Mayo 2025", "Ciudad=", "Canal=", "Vendedor=", "Ruta=" }, Estado());
 
@@ -86,57 +77,57 @@ namespace StoreExecution.Tests
             await Basura("Vendedor");
             Assert.Equal(new[] { "Ola*=Ola 2 - Mayo 2025", "Ciudad=", "Canal=", "Vendedor=", "Ruta-=" }, Estado());
             await Basura("Ola");
-            await Tocar("Consultar");
+            await Entorno.Tocar("Consultar");
             Assert.Contains("[Alert] Store Execution: Favor seleccione el filtro OLA, ya que éste es requerido.", Telefono.Pantalla());
             Assert.IsType<PopupFiltrosPage>(Telefono.PaginaActual());
             await Elegir("Canal", "SUPERMERCADO");
-            await Tocar("Limpiar");
+            await Entorno.Tocar("Limpiar");
             Assert.Equal(new[] { "Ola*=Ola 2 - Mayo 2025", "Ciudad=", "Canal=", "Vendedor=", "Ruta-=" }, Estado());
 
             // Cancelar leaves the screen as it was.
             await Elegir("Canal", "SUPERMERCADO");
-            await Tocar("Cancelar");
+            await Entorno.Tocar("Cancelar");
             Assert.Same(tiendas, Telefono.PaginaActual());
             Assert.Equal("Cancelado", App.MensajeGlobal);
             Assert.Equal(new[] { "Total=77.8", "Drogueria=76.5", "Supermercado=73.1", "Tienda=80.9" }, Notas(((MyStoresViewModel)tiendas.BindingContext).Categories));
 
             // Consultar re-queries with the choice, which the popup keeps for the next time.
-            await Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             await Elegir("Vendedor", "Luis Pardo");
             await Elegir("Ruta", "Ruta Bogotá Sur");
-            await Tocar("Consultar");
+            await Entorno.Tocar("Consultar");
             Assert.Same(tiendas, Telefono.PaginaActual());
             Assert.Equal(new[] { "Total=88.6", "Drogueria=85.2", "Tienda=92" }, Notas(((MyStoresViewModel)tiendas.BindingContext).Categories));
             var pantalla = Telefono.Pantalla();
             Assert.Contains("Ola 2 - Mayo 2025/Luis Pardo/Ruta Bogotá Sur/", pantalla);
             Assert.Contains("(iconHouse.png)  2  |", pantalla);
-            await Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             Assert.Equal(new[] { "Ola*=Ola 2 - Mayo 2025", "Ciudad=", "Canal=", "Vendedor=Luis Pardo", "Ruta=Ruta Bogotá Sur" }, Estado());
-            await Tocar("Cancelar");
+            await Entorno.Tocar("Cancelar");
         }
 
         [Fact]
         public async Task ElegirUnValorConBusquedaLlenaLaFilaYLaConsultaSeAcota()
         {
             await Entorno.Ingresar(Ana, Clave);
-            await Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             Assert.Equal(new[] { "Ola*=Ola 2 - Mayo 2025", "País=", "Región=", "Ciudad=", "Canal=" }, Estado());
 
             await TocarFila("Región");
             var popup = Assert.IsType<PopupSeleccionFiltroPage>(Telefono.PaginaActual());
             Assert.Equal("Región", popup.Vm.Titulo);
             Assert.Equal(new[] { "Andina", "Caribe", "Pacífico" }, popup.Vm.ListaOpciones.Select(f => f.Name.Trim()));
-            await Hacer(() => Telefono.Escribir("txtBuscar", "CAR"));
+            await Entorno.Tocar(() => Telefono.Escribir("txtBuscar", "CAR"));
             Assert.Equal(new[] { "Caribe" }, popup.Vm.ListaOpciones.Select(f => f.Name.Trim()));
-            await Hacer(() => Telefono.Escribir("txtBuscar", ""));
+            await Entorno.Tocar(() => Telefono.Escribir("txtBuscar", ""));
             Assert.Equal(3, popup.Vm.ListaOpciones.Count);
-            await Hacer(() => Telefono.Escribir("txtBuscar", "car"));
-            await Tocar("Caribe");
+            await Entorno.Tocar(() => Telefono.Escribir("txtBuscar", "car"));
+            await Entorno.Tocar("Caribe");
 
             Assert.IsType<PopupFiltrosPage>(Telefono.PaginaActual());
             Assert.Equal(new[] { "Ola*=Ola 2 - Mayo 2025", "País=", "Región=Caribe", "Ciudad=", "Canal=" }, Estado());
             Assert.Equal(Color.Black, Fila("Región").TextColor);
-            await Tocar("Consultar");
+            await Entorno.Tocar("Consultar");
 
             // Caribe: the three stores of Barranquilla.
             var reporte = Assert.IsType<PanoramicViewPage>(Telefono.PaginaActual());

@@ -20,15 +20,6 @@ namespace StoreExecution.Tests
         const string Clave = "Sabana2025";
 
         #region Pasos
-        static async Task Hacer(Func<string> accion)
-        {
-            Telefono.CerrarAlertas();
-            Assert.Null(accion());
-            Assert.True(await Telefono.EsperarAsync());
-        }
-
-        static Task Tocar(string nombre) => Hacer(() => Telefono.Tocar(nombre));
-
         static BreadCrumbUserControlViewModel Barra() => (BreadCrumbUserControlViewModel)Telefono.Elemento<View>("notificacionGrid").BindingContext;
 
         static string[] Filas(PopupNotificacionesPage popup) =>
@@ -41,11 +32,11 @@ namespace StoreExecution.Tests
         /// <summary>Opens the bell's popup and the store check of that row, then goes back to the report.</summary>
         static async Task VerDesdeLaCampana(string fila)
         {
-            await Tocar("notificacionGrid");
-            await Tocar(fila);
+            await Entorno.Tocar("notificacionGrid");
+            await Entorno.Tocar(fila);
             var detalle = Assert.IsType<StoreCheckPage>(Telefono.PaginaActual());
             Assert.Contains("InterviewId:" + fila.Split(' ')[0], Telefono.Pantalla());
-            await Hacer(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
             Assert.IsType<PanoramicViewPage>(Telefono.PaginaActual());
         }
         #endregion
@@ -61,26 +52,26 @@ namespace StoreExecution.Tests
             Assert.Contains("notificacionGrid: (NotificacionActiva.png) | 2", pantalla);
 
             int registros = servidor.RegistrosVisita.Count;
-            await Tocar("notificacionGrid");
+            await Entorno.Tocar("notificacionGrid");
             var popup = Assert.IsType<PopupNotificacionesPage>(Telefono.PaginaActual());
             Assert.Contains("Consulta Notificaciones usuario=", Registros(servidor, registros));
             Assert.Equal(new[] { "1012003 Droguería San Jorge", "1012008 Tienda El Prado" }, Filas(popup));
 
             // Each header toggles its order, descending first for Nombre and ascending first for InterViewId.
-            await Tocar("Nombre");
+            await Entorno.Tocar("Nombre");
             Assert.Equal(new[] { "1012008 Tienda El Prado", "1012003 Droguería San Jorge" }, Filas(popup));
-            await Tocar("Nombre");
+            await Entorno.Tocar("Nombre");
             Assert.Equal(new[] { "1012003 Droguería San Jorge", "1012008 Tienda El Prado" }, Filas(popup));
-            await Tocar("InterViewId");
+            await Entorno.Tocar("InterViewId");
             Assert.Equal(new[] { "1012003 Droguería San Jorge", "1012008 Tienda El Prado" }, Filas(popup));
-            await Tocar("InterViewId");
+            await Entorno.Tocar("InterViewId");
             Assert.Equal(new[] { "1012008 Tienda El Prado", "1012003 Droguería San Jorge" }, Filas(popup));
 
             // A row needs the connection.
             CrossConnectivity.Current.ForcedState = false;
             try
             {
-                await Tocar("1012008 | Tienda El Prado");
+                await Entorno.Tocar("1012008 | Tienda El Prado");
                 Assert.Contains("[Alert] Store Execution: No hay conexión a internet. Verifique su red de datos.", Telefono.Pantalla());
                 Assert.Same(popup, Telefono.PaginaActual());
             }
@@ -88,7 +79,7 @@ namespace StoreExecution.Tests
             {
                 CrossConnectivity.Current.ForcedState = null;
             }
-            await Tocar("Cerrar");
+            await Entorno.Tocar("Cerrar");
 
             try
             {
@@ -100,7 +91,7 @@ namespace StoreExecution.Tests
                 Assert.Equal(0, Barra().TotalNotificaciones);
 
                 Telefono.Pantalla();
-                await Tocar("notificacionGrid");
+                await Entorno.Tocar("notificacionGrid");
                 Assert.IsType<PanoramicViewPage>(Telefono.PaginaActual());
                 Assert.Contains("[Toast] No tiene auditorias pendientes por ver", Telefono.Pantalla());
             }
@@ -118,9 +109,9 @@ namespace StoreExecution.Tests
             await Entorno.Ingresar(Ana, Clave);
             int desde = servidor.RegistrosVisita.Count;
 
-            await Hacer(() => Telefono.Menu("Tablero de Ejecución"));
+            await Entorno.Tocar(() => Telefono.Menu("Tablero de Ejecución"));
             await Task.Delay(1500);
-            await Hacer(() => Telefono.Menu("Perfil"));
+            await Entorno.Tocar(() => Telefono.Menu("Perfil"));
             Plataforma.Dormir();
             Assert.True(await Telefono.EsperarAsync());
             Plataforma.Despertar();

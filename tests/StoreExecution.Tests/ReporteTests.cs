@@ -28,13 +28,6 @@ namespace StoreExecution.Tests
         };
 
         #region Pasos
-        static async Task Hacer(Func<string> accion)
-        {
-            Telefono.CerrarAlertas();
-            Assert.Null(accion());
-            Assert.True(await Telefono.EsperarAsync());
-        }
-
         static PanoramicViewModel Reporte() => (PanoramicViewModel)Telefono.PaginaActual().BindingContext;
 
         static string[] Notas() => Reporte().Categories.SelectMany(c => c.CategoryItem)
@@ -68,14 +61,14 @@ namespace StoreExecution.Tests
             foreach (var (item, tipo) in new[] { ("Tablero de Ejecución", typeof(MyDashboardPage)), ("Tiendas Evaluadas", typeof(MyStoresPage)),
                                                  ("Perfil", typeof(ProfilePage)), ("Reporte General", typeof(PanoramicViewPage)) })
             {
-                await Hacer(() => Telefono.Menu(item));
+                await Entorno.Tocar(() => Telefono.Menu(item));
                 var pagina = ((NavigationPage)menu.Detail).CurrentPage;
                 Assert.IsType(tipo, pagina);
                 Assert.Equal(item, pagina.Title);
                 Assert.False(menu.IsPresented);
             }
 
-            await Hacer(() => Telefono.Menu("Cerrar Sesión"));
+            await Entorno.Tocar(() => Telefono.Menu("Cerrar Sesión"));
             Assert.IsType<LoginPage>(Telefono.PaginaActual());
             Assert.Null(App.CurrentUser);
         }
@@ -101,7 +94,7 @@ namespace StoreExecution.Tests
                 Assert.Equal(NotasAna, Notas());
                 Assert.Equal("Red", Barra().ColorLastUpTime);
 
-                await Hacer(() => Telefono.Tocar("ImagenActualizar"));
+                await Entorno.Tocar(() => Telefono.Tocar("ImagenActualizar"));
                 Assert.Contains("[Toast] No hay conexión a internet. Verifique su red de datos.", Telefono.Pantalla());
                 Assert.Equal(NotasAna, Notas());
                 Assert.Empty(HiloPrincipal.Fallos());
@@ -116,7 +109,7 @@ namespace StoreExecution.Tests
         public async Task UnToqueEnUnaNotaAbreSuHistoriaPorOla()
         {
             await Entorno.Ingresar(Ana, Clave);
-            await Hacer(() => Telefono.Tocar("Surtido | 79.1"));
+            await Entorno.Tocar(() => Telefono.Tocar("Surtido | 79.1"));
 
             var pagina = Assert.IsType<HistoryPage>(Telefono.PaginaActual());
             Assert.Equal("Nota Histórica", pagina.Title);
@@ -133,20 +126,20 @@ namespace StoreExecution.Tests
             await Entorno.Ingresar(Ana, Clave);
 
             // A channel tile: its own category.
-            await Hacer(() => Telefono.TocarDosVeces("Tienda | 80.9"));
+            await Entorno.Tocar(() => Telefono.TocarDosVeces("Tienda | 80.9"));
             var popup = Assert.IsType<PopupSemaforoPage>(Telefono.PaginaActual());
             var linea = Assert.Single(((PopupSemaforosViewModel)popup.BindingContext).ListaLineasSemaforo);
             Assert.Equal("TIENDA", linea.TituloCategoria);
             Assert.Equal(new[] { "Menor a 55=0", "Entre 55 y 74=55", "75 o más=75" }, linea.Botones.Select(b => b.Texfro + "=" + b.Valor));
-            await Hacer(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
             Assert.IsType<PanoramicViewPage>(Telefono.PaginaActual());
 
             // A KPI tile with no channel chosen on the screen: every category.
-            await Hacer(() => Telefono.TocarDosVeces("Surtido | 79.1"));
+            await Entorno.Tocar(() => Telefono.TocarDosVeces("Surtido | 79.1"));
             popup = Assert.IsType<PopupSemaforoPage>(Telefono.PaginaActual());
             Assert.Equal(new[] { "GENERAL", "TIENDA", "SUPERMERCADO", "DROGUERIA" },
                 ((PopupSemaforosViewModel)popup.BindingContext).ListaLineasSemaforo.Select(l => l.TituloCategoria));
-            await Hacer(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
         }
 
         [Fact]
@@ -161,7 +154,7 @@ namespace StoreExecution.Tests
             Assert.True(Math.Abs((DateTime.Parse(barra.LastUpTime) - DateTime.Now).TotalMinutes) < 2);
 
             Envejecer(3);
-            await Hacer(() => Telefono.Tocar("ImagenActualizar"));
+            await Entorno.Tocar(() => Telefono.Tocar("ImagenActualizar"));
             Assert.Contains("[Loading] Consultando Reporte General.", Telefono.Pantalla());
             Assert.Equal("12", barra.PDVCant);
             Assert.Equal(hoy, barra.LastUpdate);
@@ -179,7 +172,7 @@ namespace StoreExecution.Tests
             {
                 foreach (var item in new[] { "Tablero de Ejecución", "Tiendas Evaluadas", "Reporte General" })
                 {
-                    await Hacer(() => Telefono.Menu(item));
+                    await Entorno.Tocar(() => Telefono.Menu(item));
                     Assert.Equal("IconDesconectado.png", Icono());
                 }
             }
@@ -187,7 +180,7 @@ namespace StoreExecution.Tests
             {
                 CrossConnectivity.Current.ForcedState = null;
             }
-            await Hacer(() => Telefono.Menu("Tablero de Ejecución"));
+            await Entorno.Tocar(() => Telefono.Menu("Tablero de Ejecución"));
             Assert.Equal("IconConectado.png", Icono());
         }
     }

@@ -20,9 +20,7 @@ namespace StoreExecution.Tests
         /// <summary>A touch or entry of the user, then the screen once the app settled, with the dialogs it showed.</summary>
         public static async Task<string> Paso(Func<string> accion)
         {
-            Telefono.CerrarAlertas();
-            Assert.Null(accion());
-            Assert.True(await Telefono.EsperarAsync());
+            await Entorno.Tocar(accion);
             return Telefono.Pantalla();
         }
 

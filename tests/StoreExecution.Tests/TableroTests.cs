@@ -25,29 +25,20 @@ namespace StoreExecution.Tests
             await Entorno.Ingresar("ana.rojas@storeexec.example", "Sabana2025");
             // The position the app keeps for 15 minutes may come from another run: the device is here now.
             HiloPrincipal.Ejecutar(() => Application.Current.Properties.Remove("PosicionActual"));
-            await Tocar(() => Telefono.Menu(menu));
+            await Entorno.Tocar(() => Telefono.Menu(menu));
         }
 
         /// <summary>The filter popup of the page: clears it (latest wave, nothing else), picks each (filter, value) and queries.</summary>
         public static async Task Filtrar(params (string Filtro, string Valor)[] valores)
         {
-            await Tocar("IcoFiltro");
-            await Tocar("Limpiar");
+            await Entorno.Tocar("IcoFiltro");
+            await Entorno.Tocar("Limpiar");
             foreach (var (filtro, valor) in valores)
             {
-                await Tocar(filtro);
-                await Tocar(valor);
+                await Entorno.Tocar(filtro);
+                await Entorno.Tocar(valor);
             }
-            await Tocar("Consultar");
-        }
-
-        public static Task Tocar(string nombre) => Tocar(() => Telefono.Tocar(nombre));
-
-        public static async Task Tocar(Func<string> accion)
-        {
-            Telefono.CerrarAlertas();
-            Assert.Null(accion());
-            Assert.True(await Telefono.EsperarAsync());
+            await Entorno.Tocar("Consultar");
         }
 
         public static T Modelo<T>() where T : class => Telefono.PaginaActual().BindingContext as T;
@@ -130,17 +121,17 @@ namespace StoreExecution.Tests
             Assert.True(await Telefono.EsperarAsync());
             Assert.Equal(2, vm.UltimoFiltros.Single(f => f.Type == "paginado").Pagina);
             Assert.Equal(esperado, vm.TBMyDashboardRutas.Select(Fila));
-            await Pasos.Tocar("# items cargados");
+            await Entorno.Tocar("# items cargados");
             Assert.Equal(1, vm.UltimoFiltros.Single(f => f.Type == "paginado").Pagina);
             Assert.Equal(esperado, vm.TBMyDashboardRutas.Select(Fila));
 
-            await Pasos.Tocar("Ruta Bogotá Sur");
+            await Entorno.Tocar("Ruta Bogotá Sur");
             Assert.IsType<MyStoresPage>(Telefono.PaginaActual());
             var tiendas = Pasos.Modelo<MyStoresViewModel>();
             Assert.Equal(new[] { "1012004", "1012003" }, tiendas.AuditoriasInfo.Select(a => a.interviewId));
             Assert.Equal(new[] { "Total=88.6", "Drogueria=85.2", "Tienda=92" }, Pasos.Tiles(tiendas.Categories));
             Assert.Contains("Ola 2 - Mayo 2025/Ruta Bogotá Sur/", Telefono.Pantalla());
-            await Pasos.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
             Assert.IsType<RutasPage>(Telefono.PaginaActual());
         }
 
@@ -149,7 +140,7 @@ namespace StoreExecution.Tests
         {
             await Pasos.Abrir("Tablero");
             await Pasos.Filtrar();
-            await Pasos.Tocar(() => Telefono.Pestana("Auditorias"));
+            await Entorno.Tocar(() => Telefono.Pestana("Auditorias"));
             var vm = Pasos.Modelo<MyDashboardViewModel>();
             Assert.Equal("# items cargados 12", vm.CantidadAuditoriasGrid);
             Assert.Equal(Enumerable.Range(1, 12).Select(i => (1012013 - i).ToString()), vm.AuditoriasInfo.Select(a => a.interviewId));
@@ -167,7 +158,7 @@ namespace StoreExecution.Tests
             Assert.Equal(245.254m, vm.AuditoriasInfo.Single(a => a.interviewId == "1012005").Distancia);
             Assert.Contains("Tienda la esquina Andrea gil 13 MAY", Telefono.Pantalla());
 
-            await Pasos.Tocar("Tienda la esquina");
+            await Entorno.Tocar("Tienda la esquina");
             Assert.IsType<StoreCheckPage>(Telefono.PaginaActual());
             Assert.Contains("PDV:Tienda La Esquina, InterviewId:1012005", Telefono.Pantalla());
         }

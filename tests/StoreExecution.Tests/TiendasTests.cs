@@ -37,7 +37,7 @@ namespace StoreExecution.Tests
             Assert.True(await Telefono.EsperarAsync());
             Assert.Equal(2, vm.UltimoFiltros.Single(f => f.Type == "paginado").Pagina);
             Assert.Equal(medellin, vm.AuditoriasInfo.Select(a => a.interviewId));
-            await Pasos.Tocar("# items cargados");
+            await Entorno.Tocar("# items cargados");
             Assert.Equal(1, vm.UltimoFiltros.Single(f => f.Type == "paginado").Pagina);
             Assert.Equal(medellin, vm.AuditoriasInfo.Select(a => a.interviewId));
             Assert.Equal("# items cargados 3", vm.CantidadAuditoriasGrid);
@@ -61,7 +61,7 @@ namespace StoreExecution.Tests
             foreach (var (opcion, clave) in claves)
                 foreach (bool descendente in new[] { false, true })
                 {
-                    await Pasos.Tocar("ImagenOrden");
+                    await Entorno.Tocar("ImagenOrden");
                     var popup = (PopupOrdenViewModel)Telefono.PaginaActual().BindingContext;
                     Assert.Equal(claves.Select(c => c.Opcion), popup.ListaOpcionesOrden);
                     Assert.Equal("El ordenamiento se realizará sobre 12 registros cargados", popup.TextoCantidad);
@@ -71,7 +71,7 @@ namespace StoreExecution.Tests
                         Assert.Null(Telefono.Tocar("BtnToggleSEntido"));
                     Assert.Equal(descendente ? "Descendente" : "Ascendente", popup.SentidoSeleccionado);
                     Assert.Equal(descendente ? "icono_SwitchApagado.png" : "icono_SwitchPrendido.png", popup.ImagenBtnSentido);
-                    await Pasos.Tocar("Ordenar");
+                    await Entorno.Tocar("Ordenar");
 
                     var valores = vm.AuditoriasInfo.Select(clave).ToList();
                     var ordenados = descendente ? valores.OrderByDescending(v => v).ToList() : valores.OrderBy(v => v).ToList();
@@ -82,12 +82,12 @@ namespace StoreExecution.Tests
 
             // Ordenar with no option chosen, and Cancelar, leave the rows as they are.
             var antes = vm.AuditoriasInfo.Select(a => a.interviewId).ToList();
-            await Pasos.Tocar("ImagenOrden");
-            await Pasos.Tocar("Ordenar");
+            await Entorno.Tocar("ImagenOrden");
+            await Entorno.Tocar("Ordenar");
             Assert.Equal(antes, vm.AuditoriasInfo.Select(a => a.interviewId));
-            await Pasos.Tocar("ImagenOrden");
-            await Pasos.Tocar("Valor");
-            await Pasos.Tocar("Cancelar");
+            await Entorno.Tocar("ImagenOrden");
+            await Entorno.Tocar("Valor");
+            await Entorno.Tocar("Cancelar");
             Assert.Equal(antes, vm.AuditoriasInfo.Select(a => a.interviewId));
             Assert.IsType<MyStoresPage>(Telefono.PaginaActual());
         }
@@ -105,19 +105,19 @@ namespace StoreExecution.Tests
                 foreach (var accion in new Func<string>[] { () => Telefono.Refrescar(), () => Telefono.Tocar("# items cargados"), () => Telefono.Tocar("Tienda la esquina") })
                 {
                     Telefono.Pantalla();
-                    await Pasos.Tocar(accion);
+                    await Entorno.Tocar(accion);
                     Assert.Contains(alerta, Telefono.Pantalla());
                     Assert.IsType<MyStoresPage>(Telefono.PaginaActual());
                     Assert.Equal(12, vm.AuditoriasInfo.Count);
                 }
 
                 CrossConnectivity.Current.ForcedState = null;
-                await Pasos.Tocar("Tienda la esquina");
+                await Entorno.Tocar("Tienda la esquina");
                 CrossConnectivity.Current.ForcedState = false;
                 Telefono.Pantalla();
-                await Pasos.Tocar("IcoFiltro");
+                await Entorno.Tocar("IcoFiltro");
                 Assert.Null(Telefono.Escribir("txtBuscar", "1012006"));
-                await Pasos.Tocar("Buscar");
+                await Entorno.Tocar("Buscar");
                 Assert.Contains("[Toast] No hay conexión a internet. Verifique su red de datos..", Telefono.Pantalla());
                 Assert.Equal("Tienda La Esquina", App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single().Nombre);
             }
@@ -132,7 +132,7 @@ namespace StoreExecution.Tests
         {
             await Pasos.Abrir("Tiendas");
             await Pasos.Filtrar(("Ciudad", "Bogotá"));
-            await Pasos.Tocar("ImagenMapa");
+            await Entorno.Tocar("ImagenMapa");
             Assert.IsType<MapsPage>(Telefono.PaginaActual());
             var mapa = Pasos.Buscar<CustomMap>(((ContentPage)Telefono.PaginaActual()).Content).Single();
             var pines = mapa.Pins.Cast<CustomPin>().OrderBy(p => p.Label).ToList();
@@ -142,11 +142,11 @@ namespace StoreExecution.Tests
             // Centred on the box of the four Bogotá stores.
             Assert.Equal((4.579 + 4.7365) / 2, mapa.VisibleRegion.Center.Latitude, 6);
             Assert.Equal((-74.121 + -74.064) / 2, mapa.VisibleRegion.Center.Longitude, 6);
-            await Pasos.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
 
-            await Pasos.Tocar("Tienda doña rosa");
+            await Entorno.Tocar("Tienda doña rosa");
             Assert.IsType<StoreCheckPage>(Telefono.PaginaActual());
-            await Pasos.Tocar("ImagenMapa");
+            await Entorno.Tocar("ImagenMapa");
             mapa = Pasos.Buscar<CustomMap>(((ContentPage)Telefono.PaginaActual()).Content).Single();
             var pin = Assert.IsType<CustomPin>(Assert.Single(mapa.Pins));
             Assert.Equal("Tienda Doña Rosa", pin.Label);
@@ -154,17 +154,17 @@ namespace StoreExecution.Tests
             Assert.Equal(4.579, mapa.VisibleRegion.Center.Latitude, 6);
             Assert.Equal(-74.121, mapa.VisibleRegion.Center.Longitude, 6);
             Assert.Equal(100, mapa.VisibleRegion.Radius.Meters, 0);
-            await Pasos.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
 
             // An interview the search did not load has no location: the map says so.
-            await Pasos.Tocar("IcoFiltro");
+            await Entorno.Tocar("IcoFiltro");
             Assert.Null(Telefono.Escribir("txtBuscar", "12345678901"));
-            await Pasos.Tocar("Buscar");
-            await Pasos.Tocar("ImagenMapa");
+            await Entorno.Tocar("Buscar");
+            await Entorno.Tocar("ImagenMapa");
             Assert.Empty(Pasos.Buscar<CustomMap>(((ContentPage)Telefono.PaginaActual()).Content).Single().Pins);
             Assert.Contains("[Toast] No se tiene ubicación para el punto", Telefono.Pantalla());
-            await Pasos.Tocar(Telefono.Atras);
-            await Pasos.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
+            await Entorno.Tocar(Telefono.Atras);
             await Pasos.Filtrar();
         }
     }
