@@ -83,7 +83,7 @@ namespace StoreExecution.Tests
 
             var pantalla = await Entorno.Ingresar(Cuenta.Diego, "Lacteos2025");
             var vm = Assert.IsType<LoginViewModel>(Telefono.PaginaActual().BindingContext);
-            Assert.Contains("imagen (Logo.png)", pantalla);
+            Assert.Contains("imagen (foto)", pantalla);
             Assert.Contains("Diego Martínez", pantalla);
             Assert.Contains(Cuenta.Diego, pantalla);
             Assert.Equal(new[] { "Ejecución en Punto de Venta 2025", "Frescura Lácteos 2025" }, vm.ListaEstudios.Select(e => e.Est_Name));
