@@ -7,7 +7,7 @@ namespace Amazon.CognitoIdentityProvider.Model
     {
         public AuthFlowType AuthFlow { get; set; }
         public string ClientId { get; set; }
-        public Dictionary<string, string> AuthParameters { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, string> AuthParameters { get; set; }
     }
 
     public class InitiateAuthResponse
@@ -20,8 +20,7 @@ namespace Amazon.CognitoIdentityProvider.Model
         public string IdToken { get; set; }
         public string AccessToken { get; set; }
         public string RefreshToken { get; set; }
-        public int? ExpiresIn { get; set; }
-        public string TokenType { get; set; }
+        public int ExpiresIn { get; set; }
     }
 
     public class ForgotPasswordRequest
@@ -29,8 +28,6 @@ namespace Amazon.CognitoIdentityProvider.Model
         public string ClientId { get; set; }
         public string Username { get; set; }
     }
-
-    public class ForgotPasswordResponse { }
 
     public class ConfirmForgotPasswordRequest
     {
@@ -40,16 +37,12 @@ namespace Amazon.CognitoIdentityProvider.Model
         public string Password { get; set; }
     }
 
-    public class ConfirmForgotPasswordResponse { }
-
     public class ChangePasswordRequest
     {
         public string AccessToken { get; set; }
         public string PreviousPassword { get; set; }
         public string ProposedPassword { get; set; }
     }
-
-    public class ChangePasswordResponse { }
 
     /// <summary>A pool user; the app only holds it as a property type.</summary>
     public class UserType { }

@@ -7,34 +7,24 @@ namespace Acr.UserDialogs
     public enum MaskType
     {
         Black,
-        Clear,
-        Gradient,
         None
     }
 
     public class ToastConfig
     {
-        public static TimeSpan DefaultDuration { get; set; } = TimeSpan.FromSeconds(2.5);
-
         public ToastConfig(string message)
         {
             Message = message;
         }
 
         public string Message { get; set; }
-        public TimeSpan Duration { get; set; } = DefaultDuration;
+        public TimeSpan Duration { get; set; }
         public Color? BackgroundColor { get; set; }
-        public Color? MessageTextColor { get; set; }
 
-        public ToastConfig SetDuration(TimeSpan? duration = null)
+        public ToastConfig SetDuration(TimeSpan duration)
         {
-            Duration = duration ?? DefaultDuration;
+            Duration = duration;
             return this;
-        }
-
-        public ToastConfig SetDuration(int millis)
-        {
-            return SetDuration(TimeSpan.FromMilliseconds(millis));
         }
 
         public ToastConfig SetBackgroundColor(Color color)
@@ -42,21 +32,11 @@ namespace Acr.UserDialogs
             BackgroundColor = color;
             return this;
         }
-
-        public ToastConfig SetMessageTextColor(Color color)
-        {
-            MessageTextColor = color;
-            return this;
-        }
     }
 
     public class AlertConfig
     {
-        public static string DefaultOkText { get; set; } = "Ok";
-
         public string Title { get; set; }
         public string Message { get; set; }
-        public string OkText { get; set; } = DefaultOkText;
-        public Action OnAction { get; set; }
     }
 }

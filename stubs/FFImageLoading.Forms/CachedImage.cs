@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.FFImageLoading.Forms (FFImageLoading.Forms.CachedImage): an image view holding its source, placeholders and transformations; nothing is loaded or drawn.
+// Stand-in for Xamarin.FFImageLoading.Forms (FFImageLoading.Forms.CachedImage): an image view holding its source, placeholder and transformations; nothing is loaded or drawn.
 using System.Collections.Generic;
 using FFImageLoading.Cache;
 using FFImageLoading.Work;
@@ -11,87 +11,24 @@ namespace FFImageLoading.Forms
         public static readonly BindableProperty SourceProperty =
             BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(CachedImage), null);
 
-        public static readonly BindableProperty AspectProperty =
-            BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(CachedImage), Aspect.AspectFit);
-
-        public static readonly BindableProperty CacheTypeProperty =
-            BindableProperty.Create(nameof(CacheType), typeof(CacheType?), typeof(CachedImage), null);
-
-        public static readonly BindableProperty DownsampleWidthProperty =
-            BindableProperty.Create(nameof(DownsampleWidth), typeof(double), typeof(CachedImage), 0d);
-
-        public static readonly BindableProperty DownsampleHeightProperty =
-            BindableProperty.Create(nameof(DownsampleHeight), typeof(double), typeof(CachedImage), 0d);
-
-        public static readonly BindableProperty DownsampleToViewSizeProperty =
-            BindableProperty.Create(nameof(DownsampleToViewSize), typeof(bool), typeof(CachedImage), false);
-
-        public static readonly BindableProperty LoadingPlaceholderProperty =
-            BindableProperty.Create(nameof(LoadingPlaceholder), typeof(ImageSource), typeof(CachedImage), null);
-
-        public static readonly BindableProperty ErrorPlaceholderProperty =
-            BindableProperty.Create(nameof(ErrorPlaceholder), typeof(ImageSource), typeof(CachedImage), null);
-
-        public static readonly BindableProperty TransformationsProperty =
-            BindableProperty.Create(nameof(Transformations), typeof(List<ITransformation>), typeof(CachedImage), null);
-
-        public CachedImage()
-        {
-            Transformations = new List<ITransformation>();
-        }
-
         public ImageSource Source
         {
             get { return (ImageSource)GetValue(SourceProperty); }
             set { SetValue(SourceProperty, value); }
         }
 
-        public Aspect Aspect
-        {
-            get { return (Aspect)GetValue(AspectProperty); }
-            set { SetValue(AspectProperty, value); }
-        }
+        public Aspect Aspect { get; set; }
 
-        public CacheType? CacheType
-        {
-            get { return (CacheType?)GetValue(CacheTypeProperty); }
-            set { SetValue(CacheTypeProperty, value); }
-        }
+        public CacheType? CacheType { get; set; }
 
-        public double DownsampleWidth
-        {
-            get { return (double)GetValue(DownsampleWidthProperty); }
-            set { SetValue(DownsampleWidthProperty, value); }
-        }
+        public double DownsampleWidth { get; set; }
 
-        public double DownsampleHeight
-        {
-            get { return (double)GetValue(DownsampleHeightProperty); }
-            set { SetValue(DownsampleHeightProperty, value); }
-        }
+        public double DownsampleHeight { get; set; }
 
-        public bool DownsampleToViewSize
-        {
-            get { return (bool)GetValue(DownsampleToViewSizeProperty); }
-            set { SetValue(DownsampleToViewSizeProperty, value); }
-        }
+        public bool DownsampleToViewSize { get; set; }
 
-        public ImageSource LoadingPlaceholder
-        {
-            get { return (ImageSource)GetValue(LoadingPlaceholderProperty); }
-            set { SetValue(LoadingPlaceholderProperty, value); }
-        }
+        public ImageSource LoadingPlaceholder { get; set; }
 
-        public ImageSource ErrorPlaceholder
-        {
-            get { return (ImageSource)GetValue(ErrorPlaceholderProperty); }
-            set { SetValue(ErrorPlaceholderProperty, value); }
-        }
-
-        public List<ITransformation> Transformations
-        {
-            get { return (List<ITransformation>)GetValue(TransformationsProperty); }
-            set { SetValue(TransformationsProperty, value ?? new List<ITransformation>()); }
-        }
+        public List<ITransformation> Transformations { get; set; }
     }
 }

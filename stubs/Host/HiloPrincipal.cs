@@ -62,8 +62,6 @@ namespace StoreExecution.Host
                 SetSynchronizationContext(anterior);
             }
         }
-
-        public override SynchronizationContext CreateCopy() => this;
         #endregion
     }
 }

@@ -23,20 +23,13 @@ namespace StoreExecution.Host
         /// </summary>
         public static void Configurar(string servidor, string datos, string posicion = null, string foto = null)
         {
-            if (!string.IsNullOrEmpty(servidor))
-            {
-                RutasEstaticas.Ambiente = servidor;
-                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_COGNITO_IDENTITY_PROVIDER")))
-                    Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_COGNITO_IDENTITY_PROVIDER", "https://" + servidor + "/cognito");
-            }
-            if (!string.IsNullOrEmpty(datos))
-            {
-                // The app keeps its SQLite file and Application.Properties in SpecialFolder.Personal, which .NET takes
-                // from XDG_DOCUMENTS_DIR on Linux ($HOME/Documents without it); HOME itself is left alone.
-                var carpeta = Path.GetFullPath(datos);
-                Directory.CreateDirectory(carpeta);
-                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", carpeta);
-            }
+            RutasEstaticas.Ambiente = servidor;
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_COGNITO_IDENTITY_PROVIDER", "https://" + servidor + "/cognito");
+            // The app keeps its SQLite file and Application.Properties in SpecialFolder.Personal, which .NET takes
+            // from XDG_DOCUMENTS_DIR on Linux ($HOME/Documents without it); HOME itself is left alone.
+            var carpeta = Path.GetFullPath(datos);
+            Directory.CreateDirectory(carpeta);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", carpeta);
             if (posicion != null)
                 Environment.SetEnvironmentVariable("GEOLOCATOR_POSITION", posicion);
             if (foto != null)

@@ -12,11 +12,11 @@ namespace StoreExecution.Host
     {
         const string Ayuda =
             "Órdenes: type <entrada> <texto> | tap <nombre|texto|número> | tap2 <...> (doble toque) | pick <selector> <elemento|número>\n" +
-            "         menu [elemento] | tab <nombre|número> | back | refresh [tabla] | offline | online | sleep | resume | show | help | quit";
+            "         menu [elemento] | tab <nombre|número> | back | refresh [tabla] | offline | online | sleep | resume | show | quit";
 
         public static async Task<int> Main(string[] args)
         {
-            string servidor = Environment.GetEnvironmentVariable("STOREEXECUTION_SERVER");
+            string servidor = null;
             string datos = "./.storeexecution", posicion = null, foto = null;
             for (int i = 0; i < args.Length; i++)
             {
@@ -32,10 +32,9 @@ namespace StoreExecution.Host
                         return 2;
                 }
             }
-            servidor = servidor?.Replace("https://", "").TrimEnd('/');
             if (string.IsNullOrEmpty(servidor))
             {
-                Console.Error.WriteLine("Falta el servidor: --server host:puerto o STOREEXECUTION_SERVER.");
+                Console.Error.WriteLine("Falta el servidor: --server host:puerto.");
                 return 2;
             }
             Console.OutputEncoding = Encoding.UTF8;
@@ -49,11 +48,11 @@ namespace StoreExecution.Host
             while ((linea = Console.ReadLine()) != null)
             {
                 var partes = Partir(linea);
-                if (partes.Count == 0 || partes[0].StartsWith("#"))
+                if (partes.Count == 0)
                     continue;
                 Console.WriteLine();
                 Console.WriteLine("> " + linea.Trim());
-                if (partes[0] == "quit" || partes[0] == "exit")
+                if (partes[0] == "quit")
                     break;
                 string mensaje;
                 try
@@ -95,7 +94,6 @@ namespace StoreExecution.Host
                 case "sleep": Plataforma.Dormir(); return "(la aplicación pasa a segundo plano)";
                 case "resume": Plataforma.Despertar(); return "(la aplicación vuelve)";
                 case "show": return null;
-                case "help": return Ayuda;
                 default: return "Orden desconocida: " + p[0] + "\n" + Ayuda;
             }
         }

@@ -39,10 +39,10 @@ namespace StoreExecution.Host
         static int vistos;
 
         /// <summary>How long the screen must stay the same, with no loading dialog and no request, to call the app idle.</summary>
-        public static TimeSpan Quietud { get; set; } = TimeSpan.FromMilliseconds(300);
+        public static TimeSpan Quietud { get; } = TimeSpan.FromMilliseconds(300);
 
         /// <summary>The longest wait for the app's work.</summary>
-        public static TimeSpan Limite { get; set; } = TimeSpan.FromSeconds(20);
+        public static TimeSpan Limite { get; } = TimeSpan.FromSeconds(20);
 
         /// <summary>HTTP requests sent and not answered yet.</summary>
         public static int SolicitudesEnCurso => solicitudes.Count;
@@ -55,13 +55,12 @@ namespace StoreExecution.Host
         }
 
         /// <summary>Waits until the app's work settles; false when the limit passed first.</summary>
-        public static async Task<bool> EsperarAsync(TimeSpan? limite = null)
+        public static async Task<bool> EsperarAsync()
         {
             Escuchar();
             var reloj = Stopwatch.StartNew();
             var quieto = Stopwatch.StartNew();
             string anterior = null;
-            var fin = limite ?? Limite;
             while (true)
             {
                 await Task.Delay(100);
@@ -78,7 +77,7 @@ namespace StoreExecution.Host
                 }
                 else if (quieto.Elapsed >= Quietud)
                     return true;
-                if (reloj.Elapsed >= fin)
+                if (reloj.Elapsed >= Limite)
                     return false;
             }
         }
@@ -144,9 +143,6 @@ namespace StoreExecution.Host
 
         #region Pantalla
         static List<Accion> ultimas = new List<Accion>();
-
-        /// <summary>The actions of the screen last printed, numbered.</summary>
-        public static IReadOnlyList<Accion> Acciones => ultimas;
 
         /// <summary>The screen as text, with the dialogs shown since the last call; numbers what the user can touch.</summary>
         public static string Pantalla()
@@ -419,8 +415,6 @@ namespace StoreExecution.Host
                 var textos = new List<string>();
                 if (celdas[i] is ViewCell celda)
                     Textos(celda.View, textos);
-                else if (celdas[i] is TextCell texto)
-                    textos.Add(texto.Text);
                 var fila = items[i];
                 var marca = Equals(lista.SelectedItem, fila) ? " *" : "";
                 Agregar(sb, acciones, nivel + 1, "fila", null, string.Join(" | ", textos) + marca, fila, () => lista.SendItemTapped(fila));

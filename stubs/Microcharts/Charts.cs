@@ -12,15 +12,11 @@ namespace Microcharts
 
     public enum LineMode
     {
-        None,
-        Spline,
         Straight
     }
 
     public enum PointMode
     {
-        None,
-        Circle,
         Square
     }
 
@@ -34,45 +30,34 @@ namespace Microcharts
         public float Value { get; }
         public string Label { get; set; }
         public string ValueLabel { get; set; }
-        public SKColor Color { get; set; } = SKColors.Black;
-        public SKColor TextColor { get; set; } = SKColors.Gray;
+        public SKColor Color { get; set; }
+        public SKColor TextColor { get; set; }
     }
 
     public abstract class Chart
     {
-        public IEnumerable<Entry> Entries { get; set; } = new Entry[0];
-        public float Margin { get; set; } = 20;
-        public float LabelTextSize { get; set; } = 16;
-        public SKColor BackgroundColor { get; set; } = SKColors.White;
-        public SKColor LabelColor { get; set; } = SKColors.Gray;
-        public bool IsAnimated { get; set; } = true;
+        public IEnumerable<Entry> Entries { get; set; }
+        public float LabelTextSize { get; set; }
+        public SKColor LabelColor { get; set; }
+        public bool IsAnimated { get; set; }
     }
 
     public class PointChart : Chart
     {
-        public float PointSize { get; set; } = 14;
-        public PointMode PointMode { get; set; } = PointMode.Circle;
-        public Orientation LabelOrientation { get; set; } = Orientation.Vertical;
-        public Orientation ValueLabelOrientation { get; set; } = Orientation.Vertical;
+        public float PointSize { get; set; }
+        public PointMode PointMode { get; set; }
+        public Orientation LabelOrientation { get; set; }
+        public Orientation ValueLabelOrientation { get; set; }
     }
 
     public class BarChart : PointChart
     {
-        public BarChart()
-        {
-            PointSize = 0;
-        }
     }
 
     public class LineChart : PointChart
     {
-        public LineChart()
-        {
-            PointSize = 10;
-        }
-
-        public float LineSize { get; set; } = 3;
-        public LineMode LineMode { get; set; } = LineMode.Spline;
+        public float LineSize { get; set; }
+        public LineMode LineMode { get; set; }
     }
 
     public class DonutChart : Chart

@@ -6,9 +6,6 @@ namespace Rg.Plugins.Popup.Enums
 {
     public enum MoveAnimationOptions
     {
-        Center,
-        Left,
-        Right,
         Top,
         Bottom
     }
@@ -18,10 +15,10 @@ namespace Rg.Plugins.Popup.Animations.Base
 {
     public abstract class BaseAnimation
     {
-        public uint DurationIn { get; set; } = 200;
-        public uint DurationOut { get; set; } = 200;
-        public Easing EasingIn { get; set; } = Easing.Linear;
-        public Easing EasingOut { get; set; } = Easing.Linear;
+        public uint DurationIn { get; set; }
+        public uint DurationOut { get; set; }
+        public Easing EasingIn { get; set; }
+        public Easing EasingOut { get; set; }
     }
 }
 
@@ -31,10 +28,10 @@ namespace Rg.Plugins.Popup.Animations
 
     public class ScaleAnimation : BaseAnimation
     {
-        public MoveAnimationOptions PositionIn { get; set; } = MoveAnimationOptions.Center;
-        public MoveAnimationOptions PositionOut { get; set; } = MoveAnimationOptions.Center;
-        public double ScaleIn { get; set; } = 0.8;
-        public double ScaleOut { get; set; } = 0.8;
-        public bool HasBackgroundAnimation { get; set; } = true;
+        public MoveAnimationOptions PositionIn { get; set; }
+        public MoveAnimationOptions PositionOut { get; set; }
+        public double ScaleIn { get; set; }
+        public double ScaleOut { get; set; }
+        public bool HasBackgroundAnimation { get; set; }
     }
 }

@@ -10,10 +10,9 @@ namespace Rg.Plugins.Popup.Contracts
     public interface IPopupNavigation
     {
         IReadOnlyList<PopupPage> PopupStack { get; }
-        Task PushAsync(PopupPage page, bool animate = true);
+        Task PushAsync(PopupPage page);
         Task PopAsync(bool animate = true);
-        Task PopAllAsync(bool animate = true);
-        Task RemovePageAsync(PopupPage page, bool animate = true);
+        Task PopAllAsync();
     }
 }
 
@@ -38,16 +37,10 @@ namespace Rg.Plugins.Popup.Services
             get { lock (gate) return stack.ToArray(); }
         }
 
-        public Task PushAsync(PopupPage page, bool animate = true)
+        public Task PushAsync(PopupPage page)
         {
-            if (page == null)
-                throw new ArgumentNullException(nameof(page));
             lock (gate)
-            {
-                if (stack.Contains(page))
-                    throw new InvalidOperationException("The page has been pushed already. Pop or remove the page before to push it again");
                 stack.Add(page);
-            }
             page.Parent = Application.Current?.MainPage;
             page.SendAppearing();
             return Task.CompletedTask;
@@ -62,10 +55,10 @@ namespace Rg.Plugins.Popup.Services
                     throw new IndexOutOfRangeException("There is not page in PopupStack");
                 page = stack[stack.Count - 1];
             }
-            return RemovePageAsync(page, animate);
+            return RemovePageAsync(page);
         }
 
-        public async Task PopAllAsync(bool animate = true)
+        public async Task PopAllAsync()
         {
             while (true)
             {
@@ -76,14 +69,12 @@ namespace Rg.Plugins.Popup.Services
                         return;
                     page = stack[stack.Count - 1];
                 }
-                await RemovePageAsync(page, animate);
+                await RemovePageAsync(page);
             }
         }
 
-        public Task RemovePageAsync(PopupPage page, bool animate = true)
+        Task RemovePageAsync(PopupPage page)
         {
-            if (page == null)
-                throw new ArgumentNullException(nameof(page));
             lock (gate)
             {
                 if (!stack.Remove(page))

@@ -6,13 +6,6 @@ namespace Rg.Plugins.Popup.Pages
 {
     public class PopupPage : ContentPage
     {
-        public static readonly BindableProperty AnimationProperty =
-            BindableProperty.Create(nameof(Animation), typeof(BaseAnimation), typeof(PopupPage), null);
-
-        public BaseAnimation Animation
-        {
-            get { return (BaseAnimation)GetValue(AnimationProperty); }
-            set { SetValue(AnimationProperty, value); }
-        }
+        public BaseAnimation Animation { get; set; }
     }
 }
