@@ -10,9 +10,7 @@ namespace Xamarin.Forms
     {
         Default,
         TwoWay,
-        OneWay,
-        OneWayToSource,
-        OneTime
+        OneWay
     }
 
     public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
@@ -23,9 +21,8 @@ namespace Xamarin.Forms
 
     public sealed class BindableProperty
     {
-        BindableProperty(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode,
-            ValidateValueDelegate validateValue, BindingPropertyChangedDelegate propertyChanged, BindingPropertyChangingDelegate propertyChanging,
-            CoerceValueDelegate coerceValue, CreateDefaultValueDelegate defaultValueCreator, bool isAttached)
+        BindableProperty(string propertyName, Type returnType, object defaultValue, BindingMode defaultBindingMode,
+            BindingPropertyChangedDelegate propertyChanged, CoerceValueDelegate coerceValue)
         {
             if (propertyName == null) throw new ArgumentNullException(nameof(propertyName));
             if (returnType == null) throw new ArgumentNullException(nameof(returnType));
@@ -33,48 +30,27 @@ namespace Xamarin.Forms
                 defaultValue = Activator.CreateInstance(returnType);
             PropertyName = propertyName;
             ReturnType = returnType;
-            DeclaringType = declaringType;
             DefaultValue = defaultValue;
             DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode;
-            ValidateValue = validateValue;
             PropertyChanged = propertyChanged;
-            PropertyChanging = propertyChanging;
             CoerceValue = coerceValue;
-            DefaultValueCreator = defaultValueCreator;
-            IsAttached = isAttached;
         }
 
         public string PropertyName { get; }
         public Type ReturnType { get; }
-        public Type DeclaringType { get; }
         public object DefaultValue { get; }
         public BindingMode DefaultBindingMode { get; }
-        public bool IsReadOnly => false;
-        internal bool IsAttached { get; }
-        internal ValidateValueDelegate ValidateValue { get; }
         internal BindingPropertyChangedDelegate PropertyChanged { get; }
-        internal BindingPropertyChangingDelegate PropertyChanging { get; }
         internal CoerceValueDelegate CoerceValue { get; }
-        internal CreateDefaultValueDelegate DefaultValueCreator { get; }
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
             BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
             BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
             CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
-                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, false);
+            => new BindableProperty(propertyName, returnType, defaultValue, defaultBindingMode, propertyChanged, coerceValue);
 
-        public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue,
-            BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
-                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true);
-
-        internal object GetDefaultValue(BindableObject bindable)
-            => DefaultValueCreator != null ? DefaultValueCreator(bindable) : DefaultValue;
-
-        public override string ToString() => (DeclaringType?.Name ?? "") + "." + PropertyName;
+        public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue)
+            => new BindableProperty(propertyName, returnType, defaultValue, BindingMode.OneWay, null, null);
     }
 
     public abstract class BindableObject : INotifyPropertyChanged
@@ -86,12 +62,9 @@ namespace Xamarin.Forms
         readonly Dictionary<BindableProperty, object> _values = new Dictionary<BindableProperty, object>();
         // Bindings in the order they were set, so that a new BindingContext applies them in document order.
         readonly List<KeyValuePair<BindableProperty, BindingExpression>> _bindings = new List<KeyValuePair<BindableProperty, BindingExpression>>();
-        internal readonly HashSet<BindableProperty> StyleValues = new HashSet<BindableProperty>();
         bool _bindingContextInherited = true;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -102,11 +75,7 @@ namespace Xamarin.Forms
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
-            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-
-        protected virtual void OnBindingContextChanged()
-            => BindingContextChanged?.Invoke(this, EventArgs.Empty);
+        protected virtual void OnBindingContextChanged() { }
 
         public object GetValue(BindableProperty property)
         {
@@ -114,20 +83,8 @@ namespace Xamarin.Forms
             lock (_values)
             {
                 if (_values.TryGetValue(property, out var v)) return v;
-                if (property.DefaultValueCreator == null) return property.DefaultValue;
+                return property.DefaultValue;
             }
-            var created = property.DefaultValueCreator(this);
-            lock (_values)
-            {
-                if (_values.TryGetValue(property, out var v)) return v;
-                _values[property] = created;
-            }
-            return created;
-        }
-
-        public bool IsSet(BindableProperty property)
-        {
-            lock (_values) return _values.ContainsKey(property);
         }
 
         /// <summary>Sets a value from code: a OneWay binding on the property is removed, a TwoWay binding writes the value back.</summary>
@@ -136,33 +93,13 @@ namespace Xamarin.Forms
             if (property == null) throw new ArgumentNullException(nameof(property));
             if (ReferenceEquals(property, BindingContextProperty))
                 _bindingContextInherited = false;
-            StyleValues.Remove(property);
             var binding = FindBinding(property);
-            if (binding != null && binding.RealizedMode == BindingMode.OneWay || binding != null && binding.RealizedMode == BindingMode.OneTime)
+            if (binding != null && binding.RealizedMode == BindingMode.OneWay)
             {
                 RemoveBinding(property);
                 binding = null;
             }
             SetValueCore(property, value, binding);
-        }
-
-        public void ClearValue(BindableProperty property)
-        {
-            object old;
-            lock (_values)
-            {
-                if (!_values.TryGetValue(property, out old)) return;
-                _values.Remove(property);
-            }
-            var now = GetValue(property);
-            if (!Equals(old, now)) RaiseChanged(property, old, now);
-        }
-
-        internal void SetValueFromStyle(BindableProperty property, object value)
-        {
-            if (IsSet(property) && !StyleValues.Contains(property)) return;
-            StyleValues.Add(property);
-            SetValueCore(property, value, FindBinding(property));
         }
 
         internal void SetValueFromBinding(BindableProperty property, object value)
@@ -173,15 +110,13 @@ namespace Xamarin.Forms
             if (!ValueConversion.TryConvert(value, property.ReturnType, out var converted))
                 throw new ArgumentException($"Value of type {value?.GetType().Name ?? "null"} cannot be converted to {property.ReturnType.Name} for {property.PropertyName}");
             value = converted;
-            if (property.ValidateValue != null && !property.ValidateValue(this, value))
-                throw new ArgumentException("Value was an invalid value for " + property.PropertyName, nameof(value));
             if (property.CoerceValue != null)
                 value = property.CoerceValue(this, value);
 
             object old;
             lock (_values)
             {
-                old = _values.TryGetValue(property, out var o) ? o : property.GetDefaultValue(this);
+                old = _values.TryGetValue(property, out var o) ? o : property.DefaultValue;
                 bool same = ReferenceEquals(property, BindingContextProperty) ? ReferenceEquals(old, value) : Equals(old, value);
                 if (same)
                 {
@@ -189,8 +124,6 @@ namespace Xamarin.Forms
                     return;
                 }
             }
-            property.PropertyChanging?.Invoke(this, old, value);
-            OnPropertyChanging(property.PropertyName);
             lock (_values) _values[property] = value;
             writeBack?.ApplyToSource(value);
             RaiseChanged(property, old, value);
@@ -231,9 +164,6 @@ namespace Xamarin.Forms
             return null;
         }
 
-        /// <summary>The binding set on a property, if any.</summary>
-        public BindingBase GetBinding(BindableProperty property) => FindBinding(property)?.Binding;
-
         void BindingContextChangedCore()
         {
             KeyValuePair<BindableProperty, BindingExpression>[] bindings;
@@ -249,27 +179,13 @@ namespace Xamarin.Forms
         internal static void SetInheritedBindingContext(BindableObject bindable, object value)
         {
             if (bindable == null || !bindable._bindingContextInherited) return;
-            if (bindable.FindBinding(BindingContextProperty) != null) return;
             bindable.SetValueCore(BindingContextProperty, value, null);
-        }
-
-        protected void ApplyBindings()
-        {
-            BindingContextChangedCore();
-        }
-
-        protected void UnapplyBindings()
-        {
-            KeyValuePair<BindableProperty, BindingExpression>[] bindings;
-            lock (_bindings) bindings = _bindings.ToArray();
-            foreach (var b in bindings) b.Value.Unapply();
         }
     }
 
     public static class BindableObjectExtensions
     {
-        public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path,
-            BindingMode mode = BindingMode.Default, IValueConverter converter = null, string stringFormat = null)
-            => self.SetBinding(targetProperty, new Binding(path, mode, converter, null, stringFormat));
+        public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path)
+            => self.SetBinding(targetProperty, new Binding(path));
     }
 }

@@ -11,10 +11,7 @@ namespace Xamarin.Forms
         Element _parent;
         internal NameScope NameScope;
 
-        public Guid Id { get; } = Guid.NewGuid();
         public string StyleId { get; set; }
-        public string AutomationId { get; set; }
-        public string ClassId { get; set; }
 
         public Element Parent
         {
@@ -24,12 +21,9 @@ namespace Xamarin.Forms
                 if (ReferenceEquals(_parent, value)) return;
                 _parent = value;
                 SetInheritedBindingContext(this, value?.BindingContext);
-                OnParentSet();
                 OnPropertyChanged(nameof(Parent));
             }
         }
-
-        protected virtual void OnParentSet() { }
 
         /// <summary>The children that get this element's BindingContext and have it as Parent.</summary>
         internal virtual IEnumerable<Element> LogicalChildren => Enumerable.Empty<Element>();
@@ -115,13 +109,11 @@ namespace Xamarin.Forms
     {
         readonly Element _owner;
         readonly Action<T> _added;
-        readonly Action<T> _removed;
 
-        public ElementCollection(Element owner, Action<T> added = null, Action<T> removed = null)
+        public ElementCollection(Element owner, Action<T> added = null)
         {
             _owner = owner;
             _added = added;
-            _removed = removed;
         }
 
         protected override void InsertItem(int index, T item)
@@ -132,33 +124,12 @@ namespace Xamarin.Forms
             _added?.Invoke(item);
         }
 
-        protected override void SetItem(int index, T item)
-        {
-            var old = this[index];
-            base.SetItem(index, item);
-            _owner.ReleaseChild(old as Element);
-            _removed?.Invoke(old);
-            _owner.AdoptChild(item as Element);
-            _added?.Invoke(item);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            var old = this[index];
-            base.RemoveItem(index);
-            _owner.ReleaseChild(old as Element);
-            _removed?.Invoke(old);
-        }
-
         protected override void ClearItems()
         {
             var olds = this.ToList();
             base.ClearItems();
             foreach (var old in olds)
-            {
                 _owner.ReleaseChild(old as Element);
-                _removed?.Invoke(old);
-            }
         }
     }
 }

@@ -9,16 +9,10 @@ namespace Xamarin.Forms
     public abstract class Layout : View
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create("Padding", typeof(Thickness), typeof(Layout), default(Thickness));
-        public static readonly BindableProperty IsClippedToBoundsProperty = BindableProperty.Create("IsClippedToBounds", typeof(bool), typeof(Layout), false);
 
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty); set => SetValue(IsClippedToBoundsProperty, value); }
 
-        public event EventHandler LayoutChanged;
-
-        public void ForceLayout() => UpdateChildrenLayout();
-
-        protected void UpdateChildrenLayout() => LayoutChanged?.Invoke(this, EventArgs.Empty);
+        protected void UpdateChildrenLayout() { }
     }
 
     [ContentProperty("Children")]
@@ -31,14 +25,11 @@ namespace Xamarin.Forms
             _children = CreateChildren();
         }
 
-        internal virtual ElementCollection<T> CreateChildren() => new ElementCollection<T>(this, c => OnAdded(c), c => OnRemoved(c));
+        internal virtual ElementCollection<T> CreateChildren() => new ElementCollection<T>(this);
 
         public IList<T> Children => _children;
 
         internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(_children);
-
-        protected virtual void OnAdded(T view) { }
-        protected virtual void OnRemoved(T view) { }
     }
 
     #region Grid
@@ -69,16 +60,11 @@ namespace Xamarin.Forms
         public interface IGridList<T> : IList<T> where T : View
         {
             void Add(View view, int left, int top);
-            void Add(View view, int left, int right, int top, int bottom);
-            void AddHorizontal(View view);
-            void AddVertical(View view);
         }
 
         sealed class GridChildren : ElementCollection<View>, IGridList<View>
         {
-            readonly Grid _grid;
-
-            public GridChildren(Grid grid) : base(grid) { _grid = grid; }
+            public GridChildren(Grid grid) : base(grid) { }
 
             public void Add(View view, int left, int top) => Add(view, left, left + 1, top, top + 1);
 
@@ -91,26 +77,14 @@ namespace Xamarin.Forms
                 SetColumnSpan(view, right - left);
                 Add(view);
             }
-
-            public void AddHorizontal(View view)
-            {
-                var col = Count == 0 ? 0 : this.Max(v => GetColumn(v) + GetColumnSpan(v));
-                Add(view, col, 0);
-            }
-
-            public void AddVertical(View view)
-            {
-                var row = Count == 0 ? 0 : this.Max(v => GetRow(v) + GetRowSpan(v));
-                Add(view, 0, row);
-            }
         }
 
         internal override ElementCollection<View> CreateChildren() => new GridChildren(this);
 
         public new IGridList<View> Children => (IGridList<View>)base.Children;
 
-        public RowDefinitionCollection RowDefinitions { get; set; } = new RowDefinitionCollection();
-        public ColumnDefinitionCollection ColumnDefinitions { get; set; } = new ColumnDefinitionCollection();
+        public RowDefinitionCollection RowDefinitions { get; } = new RowDefinitionCollection();
+        public ColumnDefinitionCollection ColumnDefinitions { get; } = new ColumnDefinitionCollection();
 
         public double RowSpacing { get => (double)GetValue(RowSpacingProperty); set => SetValue(RowSpacingProperty, value); }
         public double ColumnSpacing { get => (double)GetValue(ColumnSpacingProperty); set => SetValue(ColumnSpacingProperty, value); }
@@ -119,9 +93,7 @@ namespace Xamarin.Forms
         public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
         public static int GetColumn(BindableObject bindable) => (int)bindable.GetValue(ColumnProperty);
         public static void SetColumn(BindableObject bindable, int value) => bindable.SetValue(ColumnProperty, value);
-        public static int GetRowSpan(BindableObject bindable) => (int)bindable.GetValue(RowSpanProperty);
         public static void SetRowSpan(BindableObject bindable, int value) => bindable.SetValue(RowSpanProperty, value);
-        public static int GetColumnSpan(BindableObject bindable) => (int)bindable.GetValue(ColumnSpanProperty);
         public static void SetColumnSpan(BindableObject bindable, int value) => bindable.SetValue(ColumnSpanProperty, value);
     }
     #endregion
@@ -139,11 +111,6 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
         public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
-
-        public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
-        public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
-        public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
     }
 
     [ContentProperty("Content")]

@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms: pages (Page, ContentPage, NavigationPage, MasterDetailPage, TabbedPage) and INavigation, with Appearing/Disappearing as the platform sends them.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -10,19 +9,11 @@ namespace Xamarin.Forms
     public interface INavigation
     {
         IReadOnlyList<Page> ModalStack { get; }
-        IReadOnlyList<Page> NavigationStack { get; }
-        void InsertPageBefore(Page page, Page before);
         Task<Page> PopAsync();
-        Task<Page> PopAsync(bool animated);
         Task<Page> PopModalAsync();
         Task<Page> PopModalAsync(bool animated);
-        Task PopToRootAsync();
-        Task PopToRootAsync(bool animated);
         Task PushAsync(Page page);
-        Task PushAsync(Page page, bool animated);
         Task PushModalAsync(Page page);
-        Task PushModalAsync(Page page, bool animated);
-        void RemovePage(Page page);
     }
 
     /// <summary>The Navigation of an element: resolved when called, so it can be taken before the page is in a NavigationPage.</summary>
@@ -47,34 +38,21 @@ namespace Xamarin.Forms
 
         bool IsDetached => _owner.FindApplication() == null;
 
-        public IReadOnlyList<Page> ModalStack => Application.Current == null && _owner.FindApplication() == null ? new List<Page>() : App.ModalStack;
+        public IReadOnlyList<Page> ModalStack => App.ModalStack;
 
-        public IReadOnlyList<Page> NavigationStack
-            => FindNavigationPage()?.Stack.ToList() ?? (_owner is Page p ? new List<Page> { p } : new List<Page>());
-
-        public void InsertPageBefore(Page page, Page before) => RequireNavigationPage("InsertPageBefore").InsertPageBefore(page, before);
-        public void RemovePage(Page page) => RequireNavigationPage("RemovePage").RemovePage(page);
-
-        public Task<Page> PopAsync() => PopAsync(true);
-
-        public Task<Page> PopAsync(bool animated)
+        public Task<Page> PopAsync()
         {
             var np = FindNavigationPage();
             if (np == null && IsDetached) return Task.FromResult<Page>(null);
-            return (np ?? RequireNavigationPage("PopAsync")).PopAsync(animated);
+            return (np ?? RequireNavigationPage("PopAsync")).PopAsync();
         }
 
-        public Task PopToRootAsync() => PopToRootAsync(true);
-        public Task PopToRootAsync(bool animated) => RequireNavigationPage("PopToRootAsync").PopToRootAsync(animated);
-
-        public Task PushAsync(Page page) => PushAsync(page, true);
-        public Task PushAsync(Page page, bool animated) => RequireNavigationPage("PushAsync").PushAsync(page, animated);
+        public Task PushAsync(Page page) => RequireNavigationPage("PushAsync").PushAsync(page);
 
         public Task<Page> PopModalAsync() => PopModalAsync(true);
         public Task<Page> PopModalAsync(bool animated) => Task.FromResult(App.PopModal());
 
-        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
-        public Task PushModalAsync(Page page, bool animated)
+        public Task PushModalAsync(Page page)
         {
             App.PushModal(page);
             return Task.CompletedTask;
@@ -86,7 +64,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(Page), null);
         public static readonly BindableProperty IconProperty = BindableProperty.Create("Icon", typeof(FileImageSource), typeof(Page), default(FileImageSource));
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create("Padding", typeof(Thickness), typeof(Page), default(Thickness));
-        public static readonly BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(Page), false);
 
         readonly ElementCollection<ToolbarItem> _toolbarItems;
         bool _hasAppeared;
@@ -99,17 +76,11 @@ namespace Xamarin.Forms
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public FileImageSource Icon { get => (FileImageSource)GetValue(IconProperty); set => SetValue(IconProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
         public IList<ToolbarItem> ToolbarItems => _toolbarItems;
 
-        /// <summary>True between Appearing and Disappearing.</summary>
-        public bool HasAppeared => _hasAppeared;
-
-        public event EventHandler Appearing;
         public event EventHandler Disappearing;
 
         protected virtual void OnAppearing() { }
-        protected virtual void OnDisappearing() { }
 
         /// <summary>The inner page shown with this one (NavigationPage: CurrentPage, MasterDetailPage: Detail, TabbedPage: CurrentPage).</summary>
         internal virtual Page VisibleChild => null;
@@ -121,7 +92,6 @@ namespace Xamarin.Forms
             if (_hasAppeared) return;
             _hasAppeared = true;
             OnAppearing();
-            Appearing?.Invoke(this, EventArgs.Empty);
             VisibleChild?.SendAppearing();
         }
 
@@ -130,7 +100,6 @@ namespace Xamarin.Forms
             if (!_hasAppeared) return;
             _hasAppeared = false;
             VisibleChild?.SendDisappearing();
-            OnDisappearing();
             Disappearing?.Invoke(this, EventArgs.Empty);
         }
 
@@ -177,8 +146,6 @@ namespace Xamarin.Forms
 
         readonly List<Page> _stack = new List<Page>();
 
-        public NavigationPage() { }
-
         public NavigationPage(Page root)
         {
             if (root == null) throw new ArgumentNullException(nameof(root));
@@ -190,7 +157,6 @@ namespace Xamarin.Forms
         public Color BarTextColor { get => (Color)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
 
         public Page CurrentPage { get { lock (_stack) return _stack.LastOrDefault(); } }
-        public Page RootPage { get { lock (_stack) return _stack.FirstOrDefault(); } }
         public int StackDepth { get { lock (_stack) return _stack.Count; } }
 
         internal IReadOnlyList<Page> Stack { get { lock (_stack) return _stack.ToList(); } }
@@ -199,9 +165,7 @@ namespace Xamarin.Forms
 
         internal override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(Stack);
 
-        public Task PushAsync(Page page) => PushAsync(page, true);
-
-        public Task PushAsync(Page page, bool animated)
+        public Task PushAsync(Page page)
         {
             if (page == null) throw new ArgumentNullException(nameof(page));
             Page old;
@@ -217,9 +181,7 @@ namespace Xamarin.Forms
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopAsync() => PopAsync(true);
-
-        public Task<Page> PopAsync(bool animated)
+        public Task<Page> PopAsync()
         {
             Page popped, now;
             lock (_stack)
@@ -233,51 +195,6 @@ namespace Xamarin.Forms
             ReleaseChild(popped);
             OnPropertyChanged(nameof(CurrentPage));
             return Task.FromResult(popped);
-        }
-
-        public Task PopToRootAsync() => PopToRootAsync(true);
-
-        public Task PopToRootAsync(bool animated)
-        {
-            List<Page> removed;
-            Page old, root;
-            lock (_stack)
-            {
-                if (_stack.Count <= 1) return Task.CompletedTask;
-                old = _stack[_stack.Count - 1];
-                root = _stack[0];
-                removed = _stack.Skip(1).ToList();
-                _stack.RemoveRange(1, _stack.Count - 1);
-            }
-            SwapVisible(old, root);
-            foreach (var p in removed) ReleaseChild(p);
-            OnPropertyChanged(nameof(CurrentPage));
-            return Task.CompletedTask;
-        }
-
-        internal void InsertPageBefore(Page page, Page before)
-        {
-            lock (_stack)
-            {
-                var i = _stack.IndexOf(before);
-                if (i < 0) throw new ArgumentException("before must be in the navigation stack");
-                _stack.Insert(i, page);
-            }
-            AdoptChild(page);
-        }
-
-        internal void RemovePage(Page page)
-        {
-            bool wasCurrent;
-            lock (_stack)
-            {
-                if (!_stack.Contains(page)) throw new ArgumentException("Page to remove must be contained on this Navigation Page");
-                if (_stack.Count == 1) throw new InvalidOperationException("Cannot remove root page when it is also the currently displayed page.");
-                wasCurrent = ReferenceEquals(_stack[_stack.Count - 1], page);
-            }
-            if (wasCurrent) { PopAsync(false); return; }
-            lock (_stack) _stack.Remove(page);
-            ReleaseChild(page);
         }
 
         protected override bool OnBackButtonPressed()
@@ -294,10 +211,8 @@ namespace Xamarin.Forms
 
     public class MasterDetailPage : Page
     {
-        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create("IsPresented", typeof(bool), typeof(MasterDetailPage), false,
-            propertyChanged: (b, o, n) => ((MasterDetailPage)b).IsPresentedChanged?.Invoke(b, EventArgs.Empty));
+        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create("IsPresented", typeof(bool), typeof(MasterDetailPage), false);
         public static readonly BindableProperty MasterBehaviorProperty = BindableProperty.Create("MasterBehavior", typeof(MasterBehavior), typeof(MasterDetailPage), MasterBehavior.Default);
-        public static readonly BindableProperty IsGestureEnabledProperty = BindableProperty.Create("IsGestureEnabled", typeof(bool), typeof(MasterDetailPage), true);
 
         Page _master;
         Page _detail;
@@ -338,9 +253,6 @@ namespace Xamarin.Forms
 
         public bool IsPresented { get => (bool)GetValue(IsPresentedProperty); set => SetValue(IsPresentedProperty, value); }
         public MasterBehavior MasterBehavior { get => (MasterBehavior)GetValue(MasterBehaviorProperty); set => SetValue(MasterBehaviorProperty, value); }
-        public bool IsGestureEnabled { get => (bool)GetValue(IsGestureEnabledProperty); set => SetValue(IsGestureEnabledProperty, value); }
-
-        public event EventHandler IsPresentedChanged;
 
         internal override Page VisibleChild => _detail;
 
@@ -369,10 +281,7 @@ namespace Xamarin.Forms
 
         public TabbedPage()
         {
-            _children = new ElementCollection<Page>(this, added: p => { if (_current == null) CurrentPage = p; }, removed: p =>
-            {
-                if (ReferenceEquals(_current, p)) CurrentPage = _children.FirstOrDefault();
-            });
+            _children = new ElementCollection<Page>(this, added: p => { if (_current == null) CurrentPage = p; });
         }
 
         public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
@@ -391,11 +300,8 @@ namespace Xamarin.Forms
                 _current = value;
                 SwapVisible(old, value);
                 OnPropertyChanged();
-                CurrentPageChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public event EventHandler CurrentPageChanged;
 
         internal override Page VisibleChild => _current;
 

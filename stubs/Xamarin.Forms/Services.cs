@@ -18,14 +18,9 @@ namespace Xamarin.Forms
         public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = _ => Task.FromResult(stream()) };
         public static ImageSource FromUri(Uri uri) => new UriImageSource { Uri = uri };
 
-        public virtual bool IsEmpty => false;
-
         public static implicit operator ImageSource(string source)
             => source == null ? null
                : Uri.TryCreate(source, UriKind.Absolute, out var uri) && uri.Scheme != "file" ? FromUri(uri) : FromFile(source);
-
-        public static implicit operator ImageSource(Uri uri)
-            => uri == null ? null : FromUri(uri);
     }
 
     public sealed class FileImageSource : ImageSource
@@ -38,26 +33,17 @@ namespace Xamarin.Forms
             set => SetValue(FileProperty, value);
         }
 
-        public override bool IsEmpty => string.IsNullOrEmpty(File);
-
         public static implicit operator FileImageSource(string file) => file == null ? null : new FileImageSource { File = file };
-        public static implicit operator string(FileImageSource file) => file?.File;
-
-        public override string ToString() => File ?? "";
     }
 
     public class StreamImageSource : ImageSource
     {
         public Func<CancellationToken, Task<Stream>> Stream { get; set; }
-        public override bool IsEmpty => Stream == null;
-        public override string ToString() => "stream";
     }
 
     public sealed class UriImageSource : ImageSource
     {
         public Uri Uri { get; set; }
-        public override bool IsEmpty => Uri == null;
-        public override string ToString() => Uri?.ToString() ?? "";
     }
     #endregion
 
@@ -65,7 +51,6 @@ namespace Xamarin.Forms
     public class Command : ICommand
     {
         readonly Action<object> _execute;
-        readonly Func<object, bool> _canExecute;
 
         public Command(Action<object> execute)
         {
@@ -77,24 +62,11 @@ namespace Xamarin.Forms
             if (execute == null) throw new ArgumentNullException(nameof(execute));
         }
 
-        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute)
-        {
-            _canExecute = canExecute ?? throw new ArgumentNullException(nameof(canExecute));
-        }
-
-        public Command(Action execute, Func<bool> canExecute) : this(o => execute(), o => canExecute())
-        {
-            if (execute == null) throw new ArgumentNullException(nameof(execute));
-            if (canExecute == null) throw new ArgumentNullException(nameof(canExecute));
-        }
-
         public event EventHandler CanExecuteChanged;
 
-        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public bool CanExecute(object parameter) => true;
 
         public void Execute(object parameter) => _execute(parameter);
-
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class Command<T> : Command
@@ -102,12 +74,6 @@ namespace Xamarin.Forms
         public Command(Action<T> execute) : base(o => execute(Cast(o)))
         {
             if (execute == null) throw new ArgumentNullException(nameof(execute));
-        }
-
-        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute(Cast(o)), o => canExecute(Cast(o)))
-        {
-            if (execute == null) throw new ArgumentNullException(nameof(execute));
-            if (canExecute == null) throw new ArgumentNullException(nameof(canExecute));
         }
 
         static T Cast(object o) => (T)ValueConversion.Convert(o, typeof(T));
@@ -122,9 +88,7 @@ namespace Xamarin.Forms
             LoadTemplate = loadTemplate ?? throw new ArgumentNullException(nameof(loadTemplate));
         }
 
-        public DataTemplate(Type type) : this(() => Activator.CreateInstance(type)) { }
-
-        public Func<object> LoadTemplate { get; set; }
+        public Func<object> LoadTemplate { get; }
 
         /// <summary>Builds a new copy of the template's content.</summary>
         public object CreateContent() => LoadTemplate();
@@ -137,36 +101,23 @@ namespace Xamarin.Forms
         public const string iOS = "iOS";
         public const string Android = "Android";
         public const string UWP = "UWP";
-        public const string macOS = "macOS";
-        public const string GTK = "GTK";
-        public const string Tizen = "Tizen";
-        public const string WPF = "WPF";
 
         public static string RuntimePlatform => Android;
 
-        public static double GetNamedSize(NamedSize size, Type targetElementType)
+        public static double GetNamedSize(NamedSize size)
         {
             switch (size)
             {
                 case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 14;
                 case NamedSize.Medium: return 17;
                 case NamedSize.Large: return 22;
-                case NamedSize.Caption: return 12;
-                case NamedSize.Title: return 24;
-                case NamedSize.Subtitle: return 16;
-                case NamedSize.Header: return 14;
                 default: return 14;
             }
         }
-
-        public static double GetNamedSize(NamedSize size, Element targetElement) => GetNamedSize(size, targetElement?.GetType());
     }
     #endregion
 
     #region DependencyService
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
-
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public class DependencyAttribute : Attribute
     {
@@ -174,7 +125,7 @@ namespace Xamarin.Forms
         public Type Implementor { get; }
     }
 
-    /// <summary>Finds implementations registered with [assembly: Dependency(typeof(X))] in the loaded assemblies, or with Register.</summary>
+    /// <summary>Finds implementations registered with [assembly: Dependency(typeof(X))] in the loaded assemblies.</summary>
     public static class DependencyService
     {
         static readonly object Gate = new object();
@@ -182,16 +133,14 @@ namespace Xamarin.Forms
         static readonly Dictionary<Type, object> Singletons = new Dictionary<Type, object>();
         static readonly HashSet<Assembly> Scanned = new HashSet<Assembly>();
 
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             lock (Gate)
             {
-                if (Singletons.TryGetValue(typeof(T), out var single) && fetchTarget == DependencyFetchTarget.GlobalInstance)
+                if (Singletons.TryGetValue(typeof(T), out var single))
                     return (T)single;
                 var impl = FindImplementation(typeof(T));
                 if (impl == null) return null;
-                if (fetchTarget == DependencyFetchTarget.NewInstance)
-                    return (T)Activator.CreateInstance(impl, true);
                 if (!Singletons.TryGetValue(impl, out var instance))
                 {
                     instance = Activator.CreateInstance(impl, true);
@@ -200,26 +149,6 @@ namespace Xamarin.Forms
                 Singletons[typeof(T)] = instance;
                 return (T)instance;
             }
-        }
-
-        public static void Register<T>() where T : class
-        {
-            lock (Gate) if (!Registered.Contains(typeof(T))) Registered.Add(typeof(T));
-        }
-
-        public static void Register<T, TImpl>() where T : class where TImpl : class, T
-        {
-            lock (Gate)
-            {
-                Singletons.Remove(typeof(T));
-                Registered.Remove(typeof(TImpl));
-                Registered.Insert(0, typeof(TImpl));
-            }
-        }
-
-        public static void RegisterSingleton<T>(T instance) where T : class
-        {
-            lock (Gate) Singletons[typeof(T)] = instance;
         }
 
         static Type FindImplementation(Type service)

@@ -30,10 +30,7 @@ namespace Xamarin.Forms
             if (target.IsInstanceOfType(value)) return true;
             var underlying = Nullable.GetUnderlyingType(target);
             if (underlying != null)
-            {
-                if (value is string s0 && s0.Length == 0) { result = null; return true; }
                 return TryConvert(value, underlying, out result);
-            }
             try
             {
                 if (value is string text && TryFromString(text, target, out result)) return true;
@@ -42,12 +39,7 @@ namespace Xamarin.Forms
                     result = value is IFormattable f ? f.ToString(null, Inv) : value.ToString();
                     return true;
                 }
-                if (target.IsEnum && value is IConvertible && !(value is string))
-                {
-                    result = Enum.ToObject(target, value);
-                    return true;
-                }
-                if (IsNumeric(target) && value is IConvertible && (IsNumeric(value.GetType()) || value is bool || value is string))
+                if (IsNumeric(target) && IsNumeric(value.GetType()))
                 {
                     result = System.Convert.ChangeType(value, target, Inv);
                     return true;
@@ -56,16 +48,6 @@ namespace Xamarin.Forms
                 if (op != null)
                 {
                     result = op.Invoke(null, new[] { value });
-                    return true;
-                }
-                if (target == typeof(Thickness) && IsNumeric(value.GetType()))
-                {
-                    result = new Thickness(System.Convert.ToDouble(value, Inv));
-                    return true;
-                }
-                if (target == typeof(GridLength) && IsNumeric(value.GetType()))
-                {
-                    result = new GridLength(System.Convert.ToDouble(value, Inv));
                     return true;
                 }
             }
@@ -95,15 +77,13 @@ namespace Xamarin.Forms
         {
             return Implicits.GetOrAdd((from, to), key =>
             {
-                foreach (var owner in new[] { key.Item2, key.Item1 })
-                    for (var t = owner; t != null; t = t.BaseType)
-                        foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
-                        {
-                            if (m.Name != "op_Implicit") continue;
-                            var ps = m.GetParameters();
-                            if (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(key.Item1) && key.Item2.IsAssignableFrom(m.ReturnType))
-                                return m;
-                        }
+                foreach (var m in key.Item2.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name != "op_Implicit") continue;
+                    var ps = m.GetParameters();
+                    if (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(key.Item1) && key.Item2.IsAssignableFrom(m.ReturnType))
+                        return m;
+                }
                 return null;
             });
         }
@@ -113,7 +93,6 @@ namespace Xamarin.Forms
         {
             result = null;
             var s = text.Trim();
-            if (target == typeof(string)) { result = text; return true; }
             if (target.IsEnum)
             {
                 result = Enum.Parse(target, s, true);
@@ -122,17 +101,14 @@ namespace Xamarin.Forms
             if (target == typeof(bool)) { result = bool.Parse(s); return true; }
             if (target == typeof(double) && Enum.TryParse<NamedSize>(s, true, out var named) && !double.TryParse(s, NumberStyles.Float, Inv, out _))
             {
-                result = Device.GetNamedSize(named, (Type)null);
+                result = Device.GetNamedSize(named);
                 return true;
             }
             if (IsNumeric(target))
             {
-                // as Xamarin.Forms: "1." and "-0" are not taken while they are being typed
-                if ((s.EndsWith(".", StringComparison.Ordinal) || s == "-0") && (target == typeof(double) || target == typeof(float) || target == typeof(decimal))) return false;
                 result = System.Convert.ChangeType(s, target, Inv);
                 return true;
             }
-            if (target == typeof(Type)) return false;
             // A public static field or property of the type with that name (Color.White, LayoutOptions.Center, Keyboard.Email, GridLength.Auto, ...)
             if (!target.IsPrimitive && s.Length > 0 && char.IsLetter(s[0]))
             {
@@ -143,9 +119,6 @@ namespace Xamarin.Forms
             if (target == typeof(Thickness)) { result = Thickness.Parse(s); return true; }
             if (target == typeof(GridLength)) { result = GridLength.Parse(s); return true; }
             if (target == typeof(Rectangle)) { result = Rectangle.Parse(s); return true; }
-            if (target == typeof(Uri)) { result = new Uri(s, UriKind.RelativeOrAbsolute); return true; }
-            if (target == typeof(TimeSpan)) { result = TimeSpan.Parse(s, Inv); return true; }
-            if (target == typeof(DateTime)) { result = DateTime.Parse(s, Inv); return true; }
             return false;
         }
 

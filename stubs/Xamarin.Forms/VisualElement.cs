@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.Forms: VisualElement, View, resources, styles, behaviors and gesture recognizers (nothing is drawn).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -18,10 +17,8 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create("IsVisible", typeof(bool), typeof(VisualElement), true);
         public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create("IsEnabled", typeof(bool), typeof(VisualElement), true);
         public static readonly BindableProperty OpacityProperty = BindableProperty.Create("Opacity", typeof(double), typeof(VisualElement), 1d);
-        public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create("InputTransparent", typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create("IsFocused", typeof(bool), typeof(VisualElement), false);
-        public static readonly BindableProperty StyleProperty = BindableProperty.Create("Style", typeof(Style), typeof(VisualElement), null,
-            propertyChanged: (b, o, n) => ((VisualElement)b).ApplyStyle((Style)o, (Style)n));
+        public static readonly BindableProperty StyleProperty = BindableProperty.Create("Style", typeof(Style), typeof(VisualElement), null);
 
         ResourceDictionary _resources;
         IList<Behavior> _behaviors;
@@ -33,14 +30,10 @@ namespace Xamarin.Forms
         public double MinimumWidthRequest { get => (double)GetValue(MinimumWidthRequestProperty); set => SetValue(MinimumWidthRequestProperty, value); }
         public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
         public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
-        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty) && IsEnabledCore; set => SetValue(IsEnabledProperty, value); }
+        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
         public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
-        public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
         public bool IsFocused => (bool)GetValue(IsFocusedProperty);
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
-
-        /// <summary>False while a command bound to the element cannot execute.</summary>
-        internal virtual bool IsEnabledCore => true;
 
         public ResourceDictionary Resources
         {
@@ -55,41 +48,12 @@ namespace Xamarin.Forms
 
         public INavigation Navigation => _navigation ?? (_navigation = new NavigationProxy(this));
 
-        public event EventHandler<FocusEventArgs> Focused;
-        public event EventHandler<FocusEventArgs> Unfocused;
-
         public bool Focus()
         {
             if (IsFocused) return true;
             SetValueFromBinding(IsFocusedProperty, true);
-            Focused?.Invoke(this, new FocusEventArgs(this, true));
             return true;
         }
-
-        public void Unfocus()
-        {
-            if (!IsFocused) return;
-            SetValueFromBinding(IsFocusedProperty, false);
-            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
-        }
-
-        void ApplyStyle(Style oldStyle, Style newStyle)
-        {
-            oldStyle?.UnApply(this);
-            newStyle?.Apply(this);
-        }
-    }
-
-    public class FocusEventArgs : EventArgs
-    {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused)
-        {
-            VisualElement = visualElement;
-            IsFocused = isFocused;
-        }
-
-        public bool IsFocused { get; }
-        public VisualElement VisualElement { get; }
     }
 
     public class View : VisualElement
@@ -112,24 +76,9 @@ namespace Xamarin.Forms
     }
 
     #region Resources and styles
-    public class ResourceDictionary : IDictionary<string, object>
+    public class ResourceDictionary
     {
         readonly Dictionary<string, object> _inner = new Dictionary<string, object>();
-
-        public object this[string key]
-        {
-            get
-            {
-                if (_inner.TryGetValue(key, out var v)) return v;
-                throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
-            }
-            set => _inner[key] = value;
-        }
-
-        public ICollection<string> Keys => _inner.Keys;
-        public ICollection<object> Values => _inner.Values;
-        public int Count => _inner.Count;
-        public bool IsReadOnly => false;
 
         public void Add(string key, object value)
         {
@@ -138,59 +87,15 @@ namespace Xamarin.Forms
             _inner.Add(key, value);
         }
 
-        /// <summary>A style without a key applies to its target type (implicit style).</summary>
-        public void Add(Style style)
-        {
-            if (style?.TargetType == null) throw new ArgumentException("Style without TargetType");
-            this[style.TargetType.FullName] = style;
-        }
-
-        public void Add(KeyValuePair<string, object> item) => Add(item.Key, item.Value);
-        public void Clear() => _inner.Clear();
-        public bool Contains(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_inner).Contains(item);
-        public bool ContainsKey(string key) => _inner.ContainsKey(key);
-        public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex) => ((ICollection<KeyValuePair<string, object>>)_inner).CopyTo(array, arrayIndex);
-        public bool Remove(string key) => _inner.Remove(key);
-        public bool Remove(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_inner).Remove(item);
         public bool TryGetValue(string key, out object value) => _inner.TryGetValue(key, out value);
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _inner.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => _inner.GetEnumerator();
     }
 
     [ContentProperty("Setters")]
     public sealed class Style
     {
-        public Style() { }
-        public Style(Type targetType) { TargetType = targetType; }
-
         public Type TargetType { get; set; }
         public Style BasedOn { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public bool ApplyToDerivedTypes { get; set; }
-        public string Class { get; set; }
-
-        IEnumerable<Setter> AllSetters()
-        {
-            var chain = new List<Style>();
-            for (var s = this; s != null && !chain.Contains(s); s = s.BasedOn) chain.Insert(0, s);
-            return chain.SelectMany(s => s.Setters);
-        }
-
-        internal void Apply(BindableObject target)
-        {
-            if (TargetType != null && !TargetType.IsInstanceOfType(target))
-                throw new InvalidOperationException($"Style TargetType {TargetType.FullName} is not compatible with element target type {target.GetType().FullName}");
-            foreach (var setter in AllSetters())
-                if (setter.Property != null)
-                    target.SetValueFromStyle(setter.Property, ValueConversion.Convert(setter.Value, setter.Property.ReturnType));
-        }
-
-        internal void UnApply(BindableObject target)
-        {
-            foreach (var setter in AllSetters())
-                if (setter.Property != null && target.StyleValues.Remove(setter.Property))
-                    target.ClearValue(setter.Property);
-        }
     }
 
     public sealed class Setter
@@ -214,10 +119,7 @@ namespace Xamarin.Forms
             OnAttachedTo(bindable);
         }
 
-        internal void DetachFrom(BindableObject bindable) => OnDetachingFrom(bindable);
-
         protected virtual void OnAttachedTo(BindableObject bindable) { }
-        protected virtual void OnDetachingFrom(BindableObject bindable) { }
     }
 
     public abstract class Behavior<T> : Behavior where T : BindableObject
@@ -232,16 +134,10 @@ namespace Xamarin.Forms
 
         protected virtual void OnAttachedTo(T bindable) { }
 
-        protected override void OnDetachingFrom(BindableObject bindable)
-        {
-            OnDetachingFrom((T)bindable);
-            base.OnDetachingFrom(bindable);
-        }
-
         protected virtual void OnDetachingFrom(T bindable) { }
     }
 
-    /// <summary>Behaviors attached to an element while they are in its list.</summary>
+    /// <summary>Behaviors attached to an element when they are added to its list.</summary>
     internal sealed class AttachedCollection<T> : ObservableCollection<T> where T : Behavior
     {
         readonly BindableObject _owner;
@@ -253,28 +149,6 @@ namespace Xamarin.Forms
             base.InsertItem(index, item);
             item.AttachTo(_owner);
         }
-
-        protected override void SetItem(int index, T item)
-        {
-            var old = this[index];
-            base.SetItem(index, item);
-            old.DetachFrom(_owner);
-            item.AttachTo(_owner);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            var old = this[index];
-            base.RemoveItem(index);
-            old.DetachFrom(_owner);
-        }
-
-        protected override void ClearItems()
-        {
-            var olds = this.ToList();
-            base.ClearItems();
-            foreach (var old in olds) old.DetachFrom(_owner);
-        }
     }
     #endregion
 
@@ -282,12 +156,6 @@ namespace Xamarin.Forms
     public interface IGestureRecognizer { }
 
     public class GestureRecognizer : Element, IGestureRecognizer { }
-
-    public sealed class TappedEventArgs : EventArgs
-    {
-        public TappedEventArgs(object parameter) { Parameter = parameter; }
-        public object Parameter { get; }
-    }
 
     public sealed class TapGestureRecognizer : GestureRecognizer
     {
@@ -308,7 +176,7 @@ namespace Xamarin.Forms
             var parameter = CommandParameter;
             if (cmd != null && cmd.CanExecute(parameter))
                 cmd.Execute(parameter);
-            Tapped?.Invoke(sender, new TappedEventArgs(parameter));
+            Tapped?.Invoke(sender, EventArgs.Empty);
         }
     }
     #endregion

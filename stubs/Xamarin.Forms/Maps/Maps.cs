@@ -2,15 +2,14 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace Xamarin.Forms.Maps
 {
-    public enum MapType { Street, Satellite, Hybrid }
+    public enum MapType { Street }
 
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
+    public enum PinType { Place }
 
-    public struct Position : IEquatable<Position>
+    public struct Position
     {
         public Position(double latitude, double longitude)
         {
@@ -20,34 +19,19 @@ namespace Xamarin.Forms.Maps
 
         public double Latitude { get; }
         public double Longitude { get; }
-
-        public bool Equals(Position other) => Latitude == other.Latitude && Longitude == other.Longitude;
-        public override bool Equals(object obj) => obj is Position p && Equals(p);
-        public override int GetHashCode() => HashCode.Combine(Latitude, Longitude);
-        public static bool operator ==(Position a, Position b) => a.Equals(b);
-        public static bool operator !=(Position a, Position b) => !a.Equals(b);
-        public override string ToString() => FormattableString.Invariant($"{Latitude:0.######},{Longitude:0.######}");
     }
 
-    public struct Distance : IEquatable<Distance>
+    public struct Distance
     {
-        const double MetersPerMile = 1609.344;
         const double MetersPerKilometer = 1000.0;
 
         public Distance(double meters) { Meters = meters; }
 
         public double Meters { get; }
         public double Kilometers => Meters / MetersPerKilometer;
-        public double Miles => Meters / MetersPerMile;
 
         public static Distance FromMeters(double meters) => new Distance(meters);
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * MetersPerKilometer);
-        public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
-
-        public bool Equals(Distance other) => Meters == other.Meters;
-        public override bool Equals(object obj) => obj is Distance d && Equals(d);
-        public override int GetHashCode() => Meters.GetHashCode();
-        public override string ToString() => FormattableString.Invariant($"{Meters:0.##} m");
     }
 
     public sealed class MapSpan
@@ -72,8 +56,6 @@ namespace Xamarin.Forms.Maps
             var lonDegrees = degrees / Math.Max(Math.Cos(center.Latitude * Math.PI / 180.0), 1e-6);
             return new MapSpan(center, degrees, lonDegrees);
         }
-
-        public override string ToString() => $"{Center} ±{Radius}";
     }
 
     public class Pin : Element
@@ -82,9 +64,7 @@ namespace Xamarin.Forms.Maps
         public Position Position { get; set; }
         public string Label { get; set; }
         public string Address { get; set; }
-        public new object Id { get; set; }
-
-        public override string ToString() => $"{Label} ({Position})";
+        public object Id { get; set; }
     }
 
     public class Map : View
@@ -92,10 +72,6 @@ namespace Xamarin.Forms.Maps
         public static readonly BindableProperty MapTypeProperty = BindableProperty.Create("MapType", typeof(MapType), typeof(Map), default(MapType));
 
         readonly ObservableCollection<Pin> _pins = new ObservableCollection<Pin>();
-
-        public Map() { }
-
-        public Map(MapSpan region) { VisibleRegion = region; }
 
         public MapType MapType { get => (MapType)GetValue(MapTypeProperty); set => SetValue(MapTypeProperty, value); }
 

@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.Forms.Xaml: the run-time XAML loader behind InitializeComponent (tree, properties, resources, markup, names, templates, events).
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,27 +25,17 @@ namespace Xamarin.Forms.Xaml
     {
         const string FormsNs = "http://xamarin.com/schemas/2014/forms";
         const string XNs = "http://schemas.microsoft.com/winfx/2009/xaml";
-        const string XNs2006 = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         static readonly ConcurrentDictionary<(string, string), Type> TypeCache = new ConcurrentDictionary<(string, string), Type>();
 
         readonly object _root;
         readonly string _xaml;
 
-        /// <summary>What is being built: the name scope, the objects being built (outermost first) and the references left for later.</summary>
+        /// <summary>What is being built: the name scope and the objects being built (outermost first).</summary>
         sealed class Context
         {
             public NameScope Scope;
             public List<object> Stack = new List<object>();
-            public List<Action> Pending = new List<Action>();
-            public bool Final;
-
-            public Context Snapshot() => new Context { Scope = Scope, Stack = Stack.ToList(), Pending = Pending, Final = true };
-        }
-
-        sealed class UnresolvedReferenceException : Exception
-        {
-            public UnresolvedReferenceException(string name) : base(name) { }
         }
 
         sealed class Markup
@@ -72,14 +61,6 @@ namespace Xamarin.Forms.Xaml
             var context = new Context { Scope = new NameScope() };
             if (_root is Element element) element.NameScope = context.Scope;
             BuildElement(doc.Root, context, _root);
-            RunPending(context);
-        }
-
-        static void RunPending(Context context)
-        {
-            var pending = context.Pending.ToList();
-            context.Pending.Clear();
-            foreach (var action in pending) action();
         }
 
         XamlParseException Error(string message, IXmlLineInfo info, Exception inner = null)
@@ -95,14 +76,13 @@ namespace Xamarin.Forms.Xaml
 
             var children = el.Elements().ToList();
             var text = children.Count == 0 ? el.Value.Trim() : "";
-            var contentProperty = ContentPropertyName(type);
 
-            if (existing == null && children.Count == 0 && text.Length > 0 && contentProperty == null)
+            if (existing == null && children.Count == 0 && text.Length > 0)
                 return ConvertText(text, type, el, context);
 
             object obj = existing ?? CreateInstance(type, el);
 
-            var name = (string)el.Attribute(XName.Get("Name", XNs)) ?? (string)el.Attribute(XName.Get("Name", XNs2006));
+            var name = (string)el.Attribute(XName.Get("Name", XNs));
             if (name != null)
             {
                 try { context.Scope.Register(name, obj); }
@@ -131,9 +111,6 @@ namespace Xamarin.Forms.Xaml
                     var value = BuildElement(child, context);
                     AddContent(obj, value, KeyOf(child), child, context, ref contentSet);
                 }
-
-                if (children.Count == 0 && text.Length > 0 && contentProperty != null)
-                    SetMember(obj, contentProperty, null, text, true, el, context);
             }
             finally
             {
@@ -145,7 +122,7 @@ namespace Xamarin.Forms.Xaml
         static bool IsPropertyElement(XElement el) => el.Name.LocalName.Contains('.');
 
         static string KeyOf(XElement el)
-            => (string)el.Attribute(XName.Get("Key", XNs)) ?? (string)el.Attribute(XName.Get("Key", XNs2006));
+            => (string)el.Attribute(XName.Get("Key", XNs));
 
         object CreateInstance(Type type, XElement el)
         {
@@ -175,25 +152,16 @@ namespace Xamarin.Forms.Xaml
             var outerScope = context.Scope;
             var template = new DataTemplate(() =>
             {
-                if (contentEl == null) return null;
                 var inner = new Context { Scope = new NameScope(outerScope), Stack = stack.ToList() };
                 var obj = BuildElement(contentEl, inner);
                 if (obj is Element element) element.NameScope = inner.Scope;
-                RunPending(inner);
                 return obj;
             });
-            var name = (string)el.Attribute(XName.Get("Name", XNs));
-            if (name != null) context.Scope.Register(name, template);
             return template;
         }
 
         void AddContent(object obj, object value, string key, XElement child, Context context, ref bool contentSet)
         {
-            if (obj is ResourceDictionary rd)
-            {
-                AddToCollection(rd, value, key, child);
-                return;
-            }
             var contentProperty = ContentPropertyName(obj.GetType());
             if (contentProperty != null)
             {
@@ -226,7 +194,7 @@ namespace Xamarin.Forms.Xaml
             => ContentProperties.GetOrAdd(type, t => t.GetCustomAttribute<ContentPropertyAttribute>(true)?.Name);
 
         static bool IsCollection(object o)
-            => o is IList || o is ResourceDictionary
+            => o is ResourceDictionary
                || o != null && o.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>));
 
         void AddToCollection(object collection, object value, string key, XElement info)
@@ -237,8 +205,6 @@ namespace Xamarin.Forms.Xaml
                 try
                 {
                     if (key != null) rd.Add(key, value);
-                    else if (value is Style style && style.TargetType != null) rd.Add(style);
-                    else if (value is ResourceDictionary other) foreach (var kv in other) rd[kv.Key] = kv.Value;
                     else throw Error("Resources in a ResourceDictionary need an x:Key", info);
                 }
                 catch (ArgumentException e) { throw Error(e.Message, info, e); }
@@ -252,11 +218,6 @@ namespace Xamarin.Forms.Xaml
                 if (!ValueConversion.TryConvert(value, itemType, out var item))
                     throw Error($"Cannot add {value?.GetType().Name ?? "null"} to a collection of {itemType.Name}", info);
                 itemInterface.GetMethod("Add").Invoke(collection, new[] { item });
-                return;
-            }
-            if (collection is IList list)
-            {
-                list.Add(value);
                 return;
             }
             throw Error($"{collection.GetType().Name} is not a collection", info);
@@ -275,7 +236,6 @@ namespace Xamarin.Forms.Xaml
             public object Get(object obj)
             {
                 if (Clr != null && Clr.GetGetMethod() != null) return Clr.GetValue(obj);
-                if (Bindable != null && obj is BindableObject b) return b.GetValue(Bindable);
                 return null;
             }
         }
@@ -295,8 +255,6 @@ namespace Xamarin.Forms.Xaml
             {
                 var f = t.GetField(name + "Property", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly);
                 if (f != null && typeof(BindableProperty).IsAssignableFrom(f.FieldType)) return (BindableProperty)f.GetValue(null);
-                var p = t.GetProperty(name + "Property", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly);
-                if (p != null && typeof(BindableProperty).IsAssignableFrom(p.PropertyType)) return (BindableProperty)p.GetValue(null);
             }
             return null;
         }
@@ -325,34 +283,17 @@ namespace Xamarin.Forms.Xaml
         {
             if (attr.IsNamespaceDeclaration) return;
             var ns = attr.Name.NamespaceName;
-            if (ns == XNs || ns == XNs2006 || ns == XNamespace.Xml.NamespaceName) return;
-            if (ns.Length > 0 && ns != FormsNs && !ns.StartsWith("clr-namespace:", StringComparison.Ordinal) && !ns.StartsWith("using:", StringComparison.Ordinal))
-                return; // design-time and ignorable namespaces
+            if (ns == XNs) return;
 
             var local = attr.Name.LocalName;
             Type owner = null;
             var dot = local.LastIndexOf('.');
             if (dot > 0)
             {
-                var ownerNs = ns.Length > 0 ? XNamespace.Get(ns) : el.GetDefaultNamespace();
-                owner = ResolveType(ownerNs + local.Substring(0, dot), attr);
+                owner = ResolveType(el.GetDefaultNamespace() + local.Substring(0, dot), attr);
                 local = local.Substring(dot + 1);
-                if (owner.IsInstanceOfType(obj) && FindClrProperty(obj.GetType(), local) != null) owner = null;
             }
-            try
-            {
-                SetMember(obj, local, owner, attr.Value, true, attr, context);
-            }
-            catch (UnresolvedReferenceException)
-            {
-                if (context.Final) throw;
-                var later = context.Snapshot();
-                context.Pending.Add(() =>
-                {
-                    try { SetMember(obj, local, owner, attr.Value, true, attr, later); }
-                    catch (UnresolvedReferenceException e) { throw Error($"Can not find the object referenced by `{e.Message}`", attr); }
-                });
-            }
+            SetMember(obj, local, owner, attr.Value, attr, context);
         }
 
         void ApplyPropertyElement(object obj, XElement pe, Context context)
@@ -367,12 +308,6 @@ namespace Xamarin.Forms.Xaml
                 throw Error($"No property, bindable property, or event found for '{name}' on {obj.GetType().Name}", pe);
 
             var children = pe.Elements().ToList();
-            if (children.Count == 0)
-            {
-                var text = pe.Value.Trim();
-                if (text.Length > 0) SetMember(obj, name, attachedOwner, text, true, pe, context);
-                return;
-            }
             foreach (var child in children)
             {
                 var value = BuildElement(child, context);
@@ -394,17 +329,15 @@ namespace Xamarin.Forms.Xaml
         }
 
         /// <summary>Sets a property from XAML text or a value; event names given as text are wired to the root's method.</summary>
-        void SetMember(object obj, string name, Type attachedOwner, object value, bool isText, IXmlLineInfo info, Context context)
+        void SetMember(object obj, string name, Type attachedOwner, string text, IXmlLineInfo info, Context context)
         {
             var target = FindTarget(obj, name, attachedOwner);
-            var text = isText ? (string)value : null;
-            bool isMarkup = text != null && text.StartsWith("{", StringComparison.Ordinal) && !text.StartsWith("{}", StringComparison.Ordinal);
-            if (text != null && text.StartsWith("{}", StringComparison.Ordinal)) text = text.Substring(2);
+            bool isMarkup = text.StartsWith("{", StringComparison.Ordinal);
 
             if (target.PropertyType == null)
             {
                 var evt = attachedOwner == null ? FindEvent(obj.GetType(), name) : null;
-                if (evt != null && text != null && !isMarkup)
+                if (evt != null && !isMarkup)
                 {
                     WireEvent(obj, evt, text, info);
                     return;
@@ -415,17 +348,13 @@ namespace Xamarin.Forms.Xaml
             if (isMarkup)
             {
                 var markup = ParseMarkup(text, info as XObject, info);
-                bool fromResource = markup.Name == "StaticResource" || markup.Name == "DynamicResource";
+                bool fromResource = markup.Name == "StaticResource";
                 var evaluated = Evaluate(markup, context, info);
                 SetValue(obj, target, evaluated, false, info, context, fromResource);
             }
-            else if (text != null)
-            {
-                SetValue(obj, target, text, true, info, context);
-            }
             else
             {
-                SetValue(obj, target, value, false, info, context);
+                SetValue(obj, target, text, true, info, context);
             }
         }
 
@@ -439,8 +368,7 @@ namespace Xamarin.Forms.Xaml
                     bo.SetBinding(target.Bindable, binding);
                     return;
                 }
-                if (type != typeof(object))
-                    throw Error($"Cannot assign a Binding to {target.Name}: it is not a bindable property of {obj.GetType().Name}", info);
+                throw Error($"Cannot assign a Binding to {target.Name}: it is not a bindable property of {obj.GetType().Name}", info);
             }
 
             object converted;
@@ -471,15 +399,13 @@ namespace Xamarin.Forms.Xaml
         {
             MethodInfo method = null;
             for (var t = _root.GetType(); t != null && method == null; t = t.BaseType)
-                method = t.GetMethod(handlerName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
+                method = t.GetMethod(handlerName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             if (method == null)
                 throw Error($"No method {handlerName} found on type {_root.GetType().Name}", info);
             Delegate handler;
             try
             {
-                handler = method.IsStatic
-                    ? Delegate.CreateDelegate(evt.EventHandlerType, method)
-                    : Delegate.CreateDelegate(evt.EventHandlerType, _root, method);
+                handler = Delegate.CreateDelegate(evt.EventHandlerType, _root, method);
             }
             catch (ArgumentException e)
             {
@@ -498,21 +424,9 @@ namespace Xamarin.Forms.Xaml
 
         BindableProperty ResolveBindableProperty(string text, XObject xo, IXmlLineInfo info, Context context)
         {
-            text = text.Trim();
-            Type owner;
-            string name;
-            var dot = text.LastIndexOf('.');
-            if (dot > 0)
-            {
-                owner = ResolveTypeName(text.Substring(0, dot), xo, info);
-                name = text.Substring(dot + 1);
-            }
-            else
-            {
-                owner = context.Stack.OfType<Style>().LastOrDefault()?.TargetType
+            var name = text.Trim();
+            var owner = context.Stack.OfType<Style>().LastOrDefault()?.TargetType
                         ?? throw Error($"Cannot resolve property \"{text}\": no Style TargetType", info);
-                name = text;
-            }
             return FindBindableProperty(owner, name)
                    ?? throw Error($"No BindableProperty {name} found on {owner.Name}", info);
         }
@@ -569,10 +483,7 @@ namespace Xamarin.Forms.Xaml
                     var quote = s[pos++];
                     var sb = new StringBuilder();
                     while (pos < s.Length && s[pos] != quote)
-                    {
-                        if (s[pos] == '\\' && pos + 1 < s.Length) pos++;
                         sb.Append(s[pos++]);
-                    }
                     if (pos >= s.Length) throw new FormatException("unterminated quote");
                     pos++;
                     value = sb.ToString();
@@ -581,10 +492,7 @@ namespace Xamarin.Forms.Xaml
                 {
                     var sb = new StringBuilder();
                     while (pos < s.Length && s[pos] != ',' && s[pos] != '}')
-                    {
-                        if (s[pos] == '\\' && pos + 1 < s.Length) pos++;
                         sb.Append(s[pos++]);
-                    }
                     value = sb.ToString().Trim();
                 }
                 markup.Args.Add(new KeyValuePair<string, object>(key, value));
@@ -610,14 +518,12 @@ namespace Xamarin.Forms.Xaml
         static string LocalMarkupName(string name)
         {
             var colon = name.IndexOf(':');
-            var local = colon >= 0 ? name.Substring(colon + 1) : name;
-            return local.EndsWith("Extension", StringComparison.Ordinal) ? local.Substring(0, local.Length - "Extension".Length) : local;
+            return colon >= 0 ? name.Substring(colon + 1) : name;
         }
 
         object Evaluate(Markup m, Context context, IXmlLineInfo info)
         {
             string Positional() => m.Args.FirstOrDefault(a => a.Key == null).Value as string;
-            object Arg(string key) => m.Args.FirstOrDefault(a => a.Key == key).Value;
             object Eval(object v) => v is Markup inner ? Evaluate(inner, context, info) : v;
 
             switch (LocalMarkupName(m.Name))
@@ -639,39 +545,27 @@ namespace Xamarin.Forms.Xaml
                                 binding.Converter = value as IValueConverter
                                     ?? throw Error($"Converter {value} is not an IValueConverter", info);
                                 break;
-                            case "ConverterParameter": binding.ConverterParameter = value; break;
                             case "StringFormat": binding.StringFormat = (string)value; break;
                             case "Source": binding.Source = value; break;
-                            case "FallbackValue": binding.FallbackValue = value; break;
-                            case "TargetNullValue": binding.TargetNullValue = value; break;
                             default: throw Error($"Unknown Binding property {arg.Key}", info);
                         }
                     }
-                    if (string.IsNullOrWhiteSpace(binding.Path)) binding.Path = ".";
                     return binding;
                 }
                 case "StaticResource":
-                case "DynamicResource":
                 {
-                    var key = (Positional() ?? Arg("Key") as string)?.Trim();
+                    var key = Positional()?.Trim();
                     return LookupResource(key, context, info);
                 }
                 case "Reference":
                 {
-                    var name = (Positional() ?? Arg("Name") as string)?.Trim();
-                    var found = context.Scope.FindByName(name);
-                    if (found == null) throw new UnresolvedReferenceException(name);
-                    return found;
+                    var name = Positional()?.Trim();
+                    return context.Scope.FindByName(name) ?? throw Error($"Can not find the object referenced by `{name}`", info);
                 }
                 case "Static":
                 {
-                    var member = (Positional() ?? Arg("Member") as string)?.Trim();
+                    var member = Positional()?.Trim();
                     return ResolveStatic(member, m.Element, info);
-                }
-                case "Type":
-                {
-                    var typeName = (Positional() ?? Arg("TypeName") as string)?.Trim();
-                    return ResolveTypeName(typeName, m.Element, info);
                 }
                 default:
                     throw Error($"Markup extension {m.Name} is not supported", info);
@@ -685,11 +579,6 @@ namespace Xamarin.Forms.Xaml
             {
                 var o = context.Stack[i];
                 var rd = o as ResourceDictionary ?? (o as VisualElement)?.ResourcesIfAny ?? (o as Application)?.ResourcesIfAny;
-                if (rd != null && rd.TryGetValue(key, out var v)) return v;
-            }
-            for (var e = (_root as Element)?.Parent; e != null; e = e.Parent)
-            {
-                var rd = (e as VisualElement)?.ResourcesIfAny ?? (e as Application)?.ResourcesIfAny;
                 if (rd != null && rd.TryGetValue(key, out var v)) return v;
             }
             var app = Application.Current?.ResourcesIfAny;
@@ -707,8 +596,6 @@ namespace Xamarin.Forms.Xaml
             var flags = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
             var f = type.GetField(name, flags);
             if (f != null) return f.GetValue(null);
-            var p = type.GetProperty(name, flags);
-            if (p != null) return p.GetValue(null);
             throw Error($"x:Static: no static member {name} on {type.FullName}", info);
         }
         #endregion
@@ -748,22 +635,10 @@ namespace Xamarin.Forms.Xaml
             return type;
         }
 
-        static readonly Dictionary<string, Type> XamlPrimitives = new Dictionary<string, Type>
-        {
-            ["String"] = typeof(string), ["Int32"] = typeof(int), ["Int64"] = typeof(long), ["Double"] = typeof(double),
-            ["Single"] = typeof(float), ["Decimal"] = typeof(decimal), ["Boolean"] = typeof(bool), ["Char"] = typeof(char),
-            ["Object"] = typeof(object), ["TimeSpan"] = typeof(TimeSpan), ["Uri"] = typeof(Uri), ["DateTime"] = typeof(DateTime),
-        };
-
         static Type FindType(string ns, string local)
         {
-            if (ns == FormsNs || ns.Length == 0)
-            {
-                var asm = typeof(Element).Assembly;
-                return asm.GetType("Xamarin.Forms." + local) ?? asm.GetType("Xamarin.Forms.Maps." + local);
-            }
-            if (ns == XNs || ns == XNs2006)
-                return XamlPrimitives.TryGetValue(local, out var t) ? t : null;
+            if (ns == FormsNs)
+                return typeof(Element).Assembly.GetType("Xamarin.Forms." + local);
             string clrNs, asmName = null;
             if (ns.StartsWith("clr-namespace:", StringComparison.Ordinal))
             {
@@ -775,8 +650,6 @@ namespace Xamarin.Forms.Xaml
                     if (kv.Length == 2 && kv[0].Trim() == "assembly") asmName = kv[1].Trim();
                 }
             }
-            else if (ns.StartsWith("using:", StringComparison.Ordinal))
-                clrNs = ns.Substring("using:".Length).Trim();
             else
                 return null;
 
