@@ -75,6 +75,10 @@ namespace StoreExecution.Server
         /// <summary>Answers one study endpoint; null when the endpoint does not exist.</summary>
         public string Responder(string endpoint, Estudio e, Usuario u, Consulta c, string baseUrl)
         {
+            // Like the interview routes, a query whose filters leave no interview answers an empty body.
+            if (endpoint.StartsWith("TableroGestion"))
+                if (Filtrar(e, c).Count == 0)
+                    return "";
             switch (endpoint)
             {
                 case "Pantallas": return Json(Pantallas(e));

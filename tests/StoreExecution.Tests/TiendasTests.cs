@@ -42,6 +42,11 @@ namespace StoreExecution.Tests
             Assert.Equal(medellin, vm.AuditoriasInfo.Select(a => a.interviewId));
             Assert.Equal("# items cargados 3", vm.CantidadAuditoriasGrid);
 
+            // Filters that leave no store: the server answers nothing and the app says so.
+            await Pasos.Filtrar(("Ciudad", "Cali"), ("Canal", "SUPERMERCADO"));
+            Assert.Empty(Pasos.Modelo<MyStoresViewModel>().AuditoriasInfo);
+            Assert.Contains("[Alert] Store Execution: No hay datos para consultar.", Telefono.Pantalla());
+
             await Pasos.Filtrar();
             Assert.Equal(12, Pasos.Modelo<MyStoresViewModel>().AuditoriasInfo.Count);
         }
