@@ -1,42 +1,7 @@
-// Espacios de nombres importados por otros archivos; cada uno declara un tipo interno vacío para que el using resuelva.
-namespace StoreExecution.Helper
-{
-    internal static class EspacioHelper
-    {
-    }
-}
-
-namespace StoreExecution.Localization
-{
-    internal static class EspacioLocalization
-    {
-    }
-}
-
-namespace StoreExecution.Compatibility
-{
-    internal static class EspacioCompatibility
-    {
-    }
-}
-
-namespace StoreExecution.ServiceUtilities.Compatibility
-{
-    internal static class EspacioServiceUtilitiesCompatibility
-    {
-    }
-}
-
-namespace StoreExecution.Controls.Loading
-{
-    internal static class EspacioControlsLoading
-    {
-    }
-}
-
-namespace StoreExecution.Code.Mensajes
-{
-    internal static class EspacioMensajes
-    {
-    }
-}
+// Espacios de nombres importados por otros archivos y que ningún tipo declara.
+namespace StoreExecution.Helper { }
+namespace StoreExecution.Localization { }
+namespace StoreExecution.Compatibility { }
+namespace StoreExecution.ServiceUtilities.Compatibility { }
+namespace StoreExecution.Controls.Loading { }
+namespace StoreExecution.Code.Mensajes { }

@@ -1,14 +1,3 @@
-// Espacios de nombres importados por otros archivos; cada uno declara un tipo interno vacío para que el using resuelva.
-namespace StoreExecution.Models.RequestModels.TABLEROGESTIONDATOS
-{
-    internal static class EspacioTableroGestionDatos
-    {
-    }
-}
-
-namespace StoreExecution.Models.RequestModels.LOGOUT
-{
-    internal static class EspacioLogout
-    {
-    }
-}
+// Espacios de nombres importados por otros archivos y que ningún tipo declara.
+namespace StoreExecution.Models.RequestModels.TABLEROGESTIONDATOS { }
+namespace StoreExecution.Models.RequestModels.LOGOUT { }

@@ -1,28 +1,5 @@
-// Espacios de nombres importados por otros archivos; cada uno declara un tipo interno vacío para que el using resuelva.
-namespace StoreExecution.Models.ResponseModels
-{
-    internal static class EspacioResponseModels
-    {
-    }
-}
-
-namespace StoreExecution.Models.ResponseModels.FILTROS
-{
-    internal static class EspacioResponseFiltros
-    {
-    }
-}
-
-namespace StoreExecution.Models.ResponseModels.SEMAFOROS
-{
-    internal static class EspacioResponseSemaforos
-    {
-    }
-}
-
-namespace StoreExecution.Models.ResponseModels.NOTIFICACION
-{
-    internal static class EspacioResponseNotificacion
-    {
-    }
-}
+// Espacios de nombres importados por otros archivos y que ningún tipo declara.
+namespace StoreExecution.Models.ResponseModels { }
+namespace StoreExecution.Models.ResponseModels.FILTROS { }
+namespace StoreExecution.Models.ResponseModels.SEMAFOROS { }
+namespace StoreExecution.Models.ResponseModels.NOTIFICACION { }
