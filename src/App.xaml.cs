@@ -39,6 +39,7 @@ namespace StoreExecution
             }
             catch (Exception)
             {
+                MainPage = new NavigationPage(new LoginPage()) { BarBackgroundColor = Color.FromHex("#0D5CAB") };
             }
         }
 

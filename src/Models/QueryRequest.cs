@@ -20,7 +20,7 @@ namespace StoreExecution.Models
             Filters = new List<EntityDto>();
         }
 
-        public QueryRequest(int entidadSalida, int entidadSalidaNivel, int entidadDependencia, int entidadDependenciaId)
+        public QueryRequest(int entidadSalida, int entidadSalidaNivel, int entidadDependencia, int entidadDependenciaId) : this()
         {
             EntidadSalida = entidadSalida;
             EntidadSalidaNivel = entidadSalidaNivel;

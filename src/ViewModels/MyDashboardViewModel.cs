@@ -175,7 +175,7 @@ namespace StoreExecution.ViewModels
         {
             get
             {
-                return new GridLength(this.ocultarcolumnaalertas ? 45 : 0);
+                return new GridLength(this.ocultarcolumnaalertas ? 0 : 45);
             }
 
         }

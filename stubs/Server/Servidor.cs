@@ -147,11 +147,9 @@ namespace StoreExecution.Server
             {
                 ["Username"] = u.Sub, ["Enabled"] = true, ["UserStatus"] = new JsonObject { ["Value"] = "CONFIRMED" },
                 ["MFAOptions"] = new JsonArray(), ["UserCreateDate"] = u.Creado, ["UserLastModifiedDate"] = u.Creado,
-                ["Attributes"] = new JsonArray(
-                    new JsonObject { ["Name"] = "sub", ["Value"] = u.Sub },
-                    new JsonObject { ["Name"] = "email_verified", ["Value"] = "true" },
-                    new JsonObject { ["Name"] = "custom:full_name", ["Value"] = u.Nombre },
-                    new JsonObject { ["Name"] = "email", ["Value"] = u.Correo })
+                // Only the attributes the user has, as Cognito lists them.
+                ["Attributes"] = new JsonArray(new[] { ("sub", u.Sub), ("email_verified", "true"), ("custom:full_name", u.Nombre), ("email", u.Correo) }
+                    .Where(a => a.Item2 != null).Select(a => (JsonNode)new JsonObject { ["Name"] = a.Item1, ["Value"] = a.Item2 }).ToArray())
             };
             var clientes = _datos.Clientes.Where(c => estudios.Any(e => e.ClienteId == c.Id)).Select(c => (JsonNode)new JsonObject
             {

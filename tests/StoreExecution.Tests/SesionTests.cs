@@ -80,6 +80,9 @@ namespace StoreExecution.Tests
             await Entorno.Ingresar(Cuenta.Ana, "Sabana2025");
             Assert.IsType<PanoramicViewPage>(Telefono.PaginaActual());
             Assert.Equal(101, App.DNSettings.P_EstudioId);
+            // A user whose profile has no full name enters all the same.
+            await Entorno.Ingresar("carlos.perez@storeexec.example", "Precios2025");
+            Assert.IsType<PanoramicViewPage>(Telefono.PaginaActual());
 
             var pantalla = await Entorno.Ingresar(Cuenta.Diego, "Lacteos2025");
             var vm = Assert.IsType<LoginViewModel>(Telefono.PaginaActual().BindingContext);
@@ -111,6 +114,8 @@ namespace StoreExecution.Tests
             Assert.Contains(IngresoInvalido, await Entorno.Ingresar(Cuenta.Diego, "Lacteos2024"));
             Assert.Contains(IngresoInvalido, await Entorno.Ingresar("nadie@storeexec.example", "Lacteos2025"));
             Assert.True(Telefono.Elemento<Entry>("Email").IsEnabled);
+            Assert.Contains("No existe Estudio  para seleccionar", await Entorno.Ingresar("laura.gomez@storeexec.example", "Rutas2025"));
+            Assert.True(Telefono.Elemento<Entry>("Password").IsEnabled);
 
             await Cuenta.AbrirLogin();
             Plugin.Connectivity.CrossConnectivity.Current.ForcedState = false;
@@ -177,10 +182,10 @@ namespace StoreExecution.Tests
             Assert.Contains("Contraseña incorrecta. Favor digitarlo nuevamente.", await Cuenta.Paso(() => Telefono.Tocar("Aceptar")));
             await Cuenta.Paso(() => Telefono.Escribir("Password", "Nueva2026"));
             Assert.Contains("El código de verificación no corresponde, por favor ingrese el código enviado a su correo.", await Cuenta.Paso(() => Telefono.Tocar("Aceptar")));
-            Assert.IsType<LoginPage>(Telefono.PaginaActual());
+            // The popup stays with what was typed, for the right code.
+            Assert.IsType<PopupRecuperarClavePage>(Telefono.PaginaActual());
+            Assert.Equal(Cuenta.Ana, Telefono.Elemento<Entry>("Email").Text);
 
-            await Cuenta.Paso(() => Telefono.Tocar("¿Olvidó su contraseña?"));
-            await Cuenta.Paso(() => Telefono.Escribir("Email", Cuenta.Ana));
             await Cuenta.Paso(() => Telefono.Escribir("CodigoRecuperacion", codigo));
             await Cuenta.Paso(() => Telefono.Escribir("Password", "abc"));
             Assert.Contains("No se cumplen con las reglas de seguridad", await Cuenta.Paso(() => Telefono.Tocar("Aceptar")));

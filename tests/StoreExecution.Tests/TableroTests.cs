@@ -109,6 +109,7 @@ namespace StoreExecution.Tests
             };
             Assert.Equal(esperado, grid.Rows.Cast<TB_MyDashboard_Rutas>().Select(Fila));
             Assert.Equal("# items cargados 5", vm.CantidadRutasGrid);
+            Assert.Equal(vm.XMostrarAlertas ? 45 : 0, vm.ColumnaAlertas.Value);
 
             // The note is drawn in the colour the server gave the route.
             var notas = grid.Rows.Cast<TB_MyDashboard_Rutas>().ToDictionary(r => r.Nombre,
@@ -157,6 +158,19 @@ namespace StoreExecution.Tests
             Assert.Equal("Km.", progreso.TipoDistancia);
             Assert.Equal(245.254m, vm.AuditoriasInfo.Single(a => a.interviewId == "1012005").Distancia);
             Assert.Contains("Tienda la esquina Andrea gil 13 MAY", Telefono.Pantalla());
+
+            // The position goes with a decimal point whatever the phone's language.
+            var cultura = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("es-CO");
+            try
+            {
+                var consulta = await StoreExecution.Servicios.DNUtils.MT_CreaQueryRequest(new List<TB_Filtro>(), vm.NombrePantalla);
+                Assert.Equal(new object[] { "-74.05", "4.65" }, consulta.Filters.SelectMany(f => f.Meta).Where(m => m.Key is "Longitud" or "Latitud").Select(m => m.Value));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
+            }
 
             await Entorno.Tocar("Tienda la esquina");
             Assert.IsType<StoreCheckPage>(Telefono.PaginaActual());

@@ -70,12 +70,12 @@ namespace StoreExecution.Servicios
                 }
                 if (Buscar)
                 {
-                    Parallel.Invoke(async () => { var ResultPantallas = new Filtros_x_PantallaAPI(); var resultadoPantallas = await ResultPantallas.PostFiltrosInfo(DbUtiles.ObtenerTB_Filtros_X_PantallaSeleccion()); });
+                    await Task.Run(async () => { var ResultPantallas = new Filtros_x_PantallaAPI(); var resultadoPantallas = await ResultPantallas.PostFiltrosInfo(DbUtiles.ObtenerTB_Filtros_X_PantallaSeleccion()); });
                     using (UserDialogs.Instance.Loading("Configurando Nuevos Filtros"))
                     {
                         FiltrosAPI ResultFiltros = new FiltrosAPI();
-                        await ResultFiltros.PostFiltrosInfo();
-                        await Post(UrlServicioCambiarEstadoFiltros, _tokenId, _objRequest);
+                        if (await ResultFiltros.PostFiltrosInfo() == "OK")
+                            await Post(UrlServicioCambiarEstadoFiltros, _tokenId, _objRequest);
                     }
                     if (!App.DbUtiles.FiltrosConsultados())
                     {
@@ -123,8 +123,8 @@ namespace StoreExecution.Servicios
             {
                 try
                 {
-                    App.DbUtiles.LimpiarTB_Filtro();
                     var ResultadoFilter = RequestFiltros.FromJson(_Result.ToString());
+                    App.DbUtiles.LimpiarTB_Filtro();
                     if (ResultadoFilter != null)
                     {
                         if (ResultadoFilter.Result?.Length > 0)
@@ -198,8 +198,8 @@ namespace StoreExecution.Servicios
             {
                 try
                 {
-                    App.DbUtiles.LimpiarTB_Semaforos();
                     var ResultadoFilter = RequestSemaforos.FromJson(_Result.ToString());
+                    App.DbUtiles.LimpiarTB_Semaforos();
                     if (ResultadoFilter != null)
                     {
                         if (ResultadoFilter.Result?.NoteList.Length > 0)

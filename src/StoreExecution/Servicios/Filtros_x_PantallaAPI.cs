@@ -32,8 +32,6 @@ namespace StoreExecution.Servicios
 
         public async Task<string> PostFiltrosInfo(List<TB_Filtros_X_Pantalla> filtrosActualizados = null)
         {
-             App.DbUtiles.LimpiarTB_Filtros_X_Pantalla();
-            App.DbUtiles.Limpiar_TB_Dependencias_x_Filtro();
             _Result = await Post(UrlServicio, _tokenId, _objRequest);
             if (_Result != null)
             {
@@ -44,6 +42,8 @@ namespace StoreExecution.Servicios
 
                     if (ResultadoFilter != null)
                     {
+                            App.DbUtiles.LimpiarTB_Filtros_X_Pantalla();
+                            App.DbUtiles.Limpiar_TB_Dependencias_x_Filtro();
                             if (ResultadoFilter.Length > 0)
                             {
                                 if (ResultadoFilter[0] != null && ResultadoFilter[0].Setting != null)

@@ -136,6 +136,7 @@ namespace StoreExecution.ViewModels
                     DNUtils.Mensaje("Las contraseñas no coinciden, o No se cumplen con las reglas de seguridad: Debe contener como mínimo un caracter en minúscula, uno en mayúscula y un número, cumpliendo una longitud mínima de 6 caracteres");
                 else
                     DNUtils.Mensaje("No ha sido posible actualizar su clave de acceso, por favor notifique al administrador del sistema.");
+                return;
             }
 
             this.MT_CancelarCommand(null);

@@ -111,14 +111,14 @@ namespace StoreExecution.ViewModels
             }
             catch (Exception ex)
             {
-                throw;
+                DNUtils.Mensaje("No fue posible consultar los filtros del estudio, revise su conexión a internet");
             }
         }
         private async System.Threading.Tasks.Task MT_Carguefiltros()
         {
             try
             {
-                var _componentesConsulta = new System.Collections.Generic.List<Action>();
+                var _componentesConsulta = new System.Collections.Generic.List<Func<Task>>();
                 _componentesConsulta.Add(async () =>
                 {
                     //Consulta API de Filtros_x_Pantalla
@@ -126,7 +126,7 @@ namespace StoreExecution.ViewModels
                     await objConsultaFiltrosxPantalla.PostFiltrosInfo(null);
                 });
 
-                Parallel.Invoke(_componentesConsulta.ToArray());
+                await Task.WhenAll(_componentesConsulta.ConvertAll(c => c()));
 
                 using (Acr.UserDialogs.UserDialogs.Instance.Loading("Configurando Filtros", null, null, true, Acr.UserDialogs.MaskType.None))
                 {

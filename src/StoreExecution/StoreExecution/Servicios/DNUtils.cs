@@ -204,8 +204,8 @@ namespace StoreExecution.Servicios
                 Position posicionActual = await ObtenerPosicionActual();
                 if (posicionActual != null)
                 {
-                    ObjRequest.Filters.Add(Mt_CreaMeta("Longitud", posicionActual.Longitude.ToString()));
-                    ObjRequest.Filters.Add(Mt_CreaMeta("Latitud", posicionActual.Latitude.ToString()));
+                    ObjRequest.Filters.Add(Mt_CreaMeta("Longitud", posicionActual.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                    ObjRequest.Filters.Add(Mt_CreaMeta("Latitud", posicionActual.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                 }
 
             }

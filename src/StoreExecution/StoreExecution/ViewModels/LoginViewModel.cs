@@ -247,8 +247,8 @@ namespace StoreExecution.ViewModels
                     Request_DatosUsuario objDatosUsuario = Request_DatosUsuario.FromJson(responseUser.User.Setting);
                     if (objDatosUsuario != null)
                     {
-                        NombreCompletoUsuario = objDatosUsuario.Attributes.Where(a => a.Name == "custom:full_name").SingleOrDefault().Value;
-                        CorreoUsuario = objDatosUsuario.Attributes.Where(a => a.Name == "email").SingleOrDefault().Value;
+                        NombreCompletoUsuario = objDatosUsuario.Attributes.Where(a => a.Name == "custom:full_name").SingleOrDefault()?.Value;
+                        CorreoUsuario = objDatosUsuario.Attributes.Where(a => a.Name == "email").SingleOrDefault()?.Value;
                     }
                 }
 
@@ -272,7 +272,11 @@ namespace StoreExecution.ViewModels
                         }
                     }
                     else
+                    {
                         Servicios.DNUtils.Mensaje("No existe Estudio  para seleccionar");
+                        MT_CancelarIngreso(null);
+                        IsBussy = false;
+                    }
 
                 }
                 else
@@ -318,8 +322,8 @@ namespace StoreExecution.ViewModels
             }
             catch (Exception)
             {
-
-                throw;
+                LVerSelectorEstudio = true;
+                Servicios.DNUtils.Mensaje("No fue posible consultar los filtros del estudio, revise su conexión a internet");
             }
         }
 
@@ -386,8 +390,8 @@ namespace StoreExecution.ViewModels
         {
             try
             {
-                //EN PARALELO CORREMOS EL LLAMADO A LOS FILTROS POR PANTALLA
-                Parallel.Invoke(async () =>
+                //ANTES DE LOS FILTROS CORREMOS EL LLAMADO A LOS FILTROS POR PANTALLA
+                await Task.Run(async () =>
                 {
                     Servicios.Filtros_x_PantallaAPI nuevafiltrosxpantalla = new Servicios.Filtros_x_PantallaAPI();
                     await nuevafiltrosxpantalla.PostFiltrosInfo(null);
@@ -480,7 +484,7 @@ namespace StoreExecution.ViewModels
             {
                 CognitoId = responseUser.User.CognitoId,
                 Usu_Nombre = NombrecompletoUsuario,
-                Usu_Correo = RequestDatosUsuario.Attributes.Where(a => a.Name == "email").SingleOrDefault().Value,
+                Usu_Correo = RequestDatosUsuario.Attributes.Where(a => a.Name == "email").SingleOrDefault()?.Value,
                 Usu_Foto = _ArrFoto,
                 idToken = objCognitoUser.SessionTokens.IdToken,
                 RefreshToken = objCognitoUser.SessionTokens.RefreshToken,

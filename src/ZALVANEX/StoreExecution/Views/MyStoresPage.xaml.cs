@@ -182,7 +182,7 @@ namespace StoreExecution.Views
                     }
                     else
                     {
-                        Mt_InvocaConsultaDefault(null, new List<TB_Filtro>());
+                        Mt_InvocaConsultaDefault(RutaID, new List<TB_Filtro>());
                     }
                     Mt_RefrescaBarra();
                 }
