@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Extensions;
-using StoreExecution.Helper;
-using StoreExecution.Localization;
 using StoreExecution.Models;
 using StoreExecution.Servicios;
 using StoreExecution.Views;

@@ -1,6 +1,5 @@
 using StoreExecution.ViewModels;
 using Rg.Plugins.Popup.Pages;
-using StoreExecution.Code.Mensajes;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
