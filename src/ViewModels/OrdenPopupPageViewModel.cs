@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
-using AiForms.Layouts;
 using Xamarin.Forms;
 
 namespace StoreExecution.ViewModels
