@@ -1318,9 +1318,9 @@ namespace StoreExecution.Servicios
                             if (Application.Current.Properties.ContainsKey("FiltrosDetalleMyStores"))
                             {
                                 //Parche para el DetalleMyStores
-                                var filtrosDetalle1 = Application.Current.Properties["FiltrosDetalleMyStores"] as List<TB_Filtro>;
+                                var filtrosDetalle = Application.Current.Properties["FiltrosDetalleMyStores"] as List<TB_Filtro>;
                                 //Buscar el filtrodeSemaforo
-                                TB_Filtro filtroSemaforo = filtrosDetalle1?.Find(p => p.Type == CodSemaforo && !string.IsNullOrEmpty(p.Id_Torlelin));
+                                TB_Filtro filtroSemaforo = filtrosDetalle?.Find(p => p.Type == CodSemaforo && !string.IsNullOrEmpty(p.Id_Torlelin));
                                 if (filtroSemaforo != null)
                                 {
                                     lstFiltrosUsados.Clear();
@@ -1355,8 +1355,8 @@ namespace StoreExecution.Servicios
 
                         }
 
-                        Predicate<TB_Filtros_X_Pantalla> vm = (p) => { return p.ObjectType == CodSemaforo && !string.IsNullOrEmpty(p.ValorSeleccionado); };
-                        TB_Filtros_X_Pantalla FiltroUsado = lstFiltrosUsados.Find(vm);
+                        Predicate<TB_Filtros_X_Pantalla> esFiltroSemaforo = (p) => { return p.ObjectType == CodSemaforo && !string.IsNullOrEmpty(p.ValorSeleccionado); };
+                        TB_Filtros_X_Pantalla FiltroUsado = lstFiltrosUsados.Find(esFiltroSemaforo);
 
                         if (FiltroUsado != null)
                         {
@@ -1865,9 +1865,9 @@ namespace StoreExecution.Servicios
                 }
                 catch (Exception er)
                 {
-                    var xx = new List<TB_StoreCheck_Notas>() { new TB_StoreCheck_Notas { Name = "No hay datos" } };
-                    xx[0].Value = er.Message;
-                    return xx;
+                    var lstError = new List<TB_StoreCheck_Notas>() { new TB_StoreCheck_Notas { Name = "No hay datos" } };
+                    lstError[0].Value = er.Message;
+                    return lstError;
                 }
             }
 
@@ -1948,9 +1948,9 @@ namespace StoreExecution.Servicios
                 }
                 catch (Exception er)
                 {
-                    var xx = new List<TB_Estudio>() { new TB_Estudio { Est_Name = "No hay datos" } };
-                    xx[0].Est_Name = er.Message;
-                    return xx;
+                    var lstError = new List<TB_Estudio>() { new TB_Estudio { Est_Name = "No hay datos" } };
+                    lstError[0].Est_Name = er.Message;
+                    return lstError;
                 }
             }
 
@@ -2252,9 +2252,9 @@ namespace StoreExecution.Servicios
                 return LstFiltrosSeleccionados;
 
             }
-            catch (Exception add)
+            catch (Exception ex)
             {
-                Console.WriteLine(add.Message);
+                Console.WriteLine(ex.Message);
                 return new List<TB_Filtro>();
             }
 
@@ -2283,9 +2283,9 @@ namespace StoreExecution.Servicios
         }
 
 
-        public List<TB_Filtro> FiltrarPersonas(List<TB_Filtro> lista, string tipoUbicacion, string parentId = "-1")
+        public List<TB_Filtro> FiltrarPersonas(List<TB_Filtro> lista, string tipoPersona, string parentId = "-1")
         {
-            switch (tipoUbicacion)
+            switch (tipoPersona)
             {
                 //EJECUTIVA CUENTA
                 case "filtros-jefe-ventas":
@@ -2577,17 +2577,17 @@ namespace StoreExecution.Servicios
             {
                 ObjActualizar.Fecha_Actualizacion = DateTime.Now;
 
-                TB_Breadcrumbs objFiltroPantalla = m_conexion.Table<TB_Breadcrumbs>().Where(p => p.Nombre_Pantalla == ObjActualizar.Nombre_Pantalla).FirstOrDefault();
+                TB_Breadcrumbs objBreadcrumb = m_conexion.Table<TB_Breadcrumbs>().Where(p => p.Nombre_Pantalla == ObjActualizar.Nombre_Pantalla).FirstOrDefault();
 
-                if (objFiltroPantalla != null)
+                if (objBreadcrumb != null)
                 {
                     lock (m_ControlBloqueo)
                     {
-                        objFiltroPantalla.BreadCrumb = ObjActualizar.BreadCrumb;
-                        objFiltroPantalla.CantPDVs = ObjActualizar.CantPDVs;
-                        objFiltroPantalla.Fecha_Actualizacion = DateTime.Now;
+                        objBreadcrumb.BreadCrumb = ObjActualizar.BreadCrumb;
+                        objBreadcrumb.CantPDVs = ObjActualizar.CantPDVs;
+                        objBreadcrumb.Fecha_Actualizacion = DateTime.Now;
 
-                        resultado = m_conexion.Update(objFiltroPantalla);
+                        resultado = m_conexion.Update(objBreadcrumb);
                     }
 
                 }
@@ -2666,13 +2666,13 @@ namespace StoreExecution.Servicios
                        }
                        else
                        {
-                           Predicate<EntityDto> vm = p => { return p.Meta.ContainsKey("ReportName"); };
+                           Predicate<EntityDto> tieneReportName = p => { return p.Meta.ContainsKey("ReportName"); };
 
-                           var ListaReportes = ObjQueryRequest.Filters.Find(vm);
+                           var filtroReporte = ObjQueryRequest.Filters.Find(tieneReportName);
 
-                           if (ListaReportes != null)
+                           if (filtroReporte != null)
                            {
-                               nombrePantalla = ListaReportes.Meta["ReportName"].ToString();
+                               nombrePantalla = filtroReporte.Meta["ReportName"].ToString();
                            }
                        }
 
@@ -2742,26 +2742,26 @@ namespace StoreExecution.Servicios
                 string nombrepantalla2 = App.DbUtiles.MT_GetOrdenPantalla(2);
                 string nombrepantalla3 = App.DbUtiles.MT_GetOrdenPantalla(3);
                 string nombrepantalla4 = App.DbUtiles.MT_GetOrdenPantalla(4);
-                var objpaises = new TB_Breadcrumbs()
+                var objBreadcrumb = new TB_Breadcrumbs()
                 {
                     Fecha_Actualizacion = DateTime.Now,
                     Nombre_Pantalla = !string.IsNullOrEmpty(nombrepantalla) ? nombrepantalla : "Reporte General",
                     CantPDVs = 0
                 };
-                var objpaises2 = new TB_Breadcrumbs()
+                var objBreadcrumb2 = new TB_Breadcrumbs()
                 {
                     Fecha_Actualizacion = DateTime.Now,
                     Nombre_Pantalla = !string.IsNullOrEmpty(nombrepantalla2) ? nombrepantalla2 : "Tablero de Ejecución",
                     CantPDVs = 0
                 };
-                var objpaises3 = new TB_Breadcrumbs()
+                var objBreadcrumb3 = new TB_Breadcrumbs()
                 {
                     Fecha_Actualizacion = DateTime.Now,
                     Nombre_Pantalla = !string.IsNullOrEmpty(nombrepantalla3) ? nombrepantalla3 : "Tiendas Evaluadas",
 
                     CantPDVs = 0
                 };
-                var objpaises4 = new TB_Breadcrumbs()
+                var objBreadcrumb4 = new TB_Breadcrumbs()
                 {
                     Fecha_Actualizacion = DateTime.Now,
                     Nombre_Pantalla = !string.IsNullOrEmpty(nombrepantalla4) ? nombrepantalla4 : "Detalle de la Auditoria",
@@ -2770,10 +2770,10 @@ namespace StoreExecution.Servicios
 
                 lock (m_ControlBloqueo)
                 {
-                    m_conexion.Insert(objpaises);
-                    m_conexion.Insert(objpaises2);
-                    m_conexion.Insert(objpaises3);
-                    m_conexion.Insert(objpaises4);
+                    m_conexion.Insert(objBreadcrumb);
+                    m_conexion.Insert(objBreadcrumb2);
+                    m_conexion.Insert(objBreadcrumb3);
+                    m_conexion.Insert(objBreadcrumb4);
 
                 }
             }
@@ -3017,35 +3017,35 @@ namespace StoreExecution.Servicios
                     foreach (var item in ListaInsertar.List)
                     {
 
-                        TB_MyDashboard_Auditorias objFiltroPantalla = new TB_MyDashboard_Auditorias
+                        TB_MyDashboard_Auditorias objAuditoria = new TB_MyDashboard_Auditorias
                         {
                             Id = item.Id.ToString()
                         };
-                        objFiltroPantalla.Thumbnail = item.Thumbnail == null ? "Thumbnail.png" : item.Thumbnail.ToString().Trim();
-                        objFiltroPantalla.Nota = item.Nota;
-                        objFiltroPantalla.Color = string.IsNullOrEmpty(item.Color) ? "#d4071" : item.Color.Trim().ToUpper();
-                        objFiltroPantalla.Fecha = item.Fecha.ToString();
-                        objFiltroPantalla.FechaAuditoria = item.Fecha;
+                        objAuditoria.Thumbnail = item.Thumbnail == null ? "Thumbnail.png" : item.Thumbnail.ToString().Trim();
+                        objAuditoria.Nota = item.Nota;
+                        objAuditoria.Color = string.IsNullOrEmpty(item.Color) ? "#d4071" : item.Color.Trim().ToUpper();
+                        objAuditoria.Fecha = item.Fecha.ToString();
+                        objAuditoria.FechaAuditoria = item.Fecha;
 
                         //Cambio pala a pala en mayuscula
-                        objFiltroPantalla.Nombre = DNUtils.FirstCharToUpper(item.Nombre);
-                        objFiltroPantalla.Vendedor = DNUtils.FirstCharToUpper(item.Vendedor);
+                        objAuditoria.Nombre = DNUtils.FirstCharToUpper(item.Nombre);
+                        objAuditoria.Vendedor = DNUtils.FirstCharToUpper(item.Vendedor);
 
-                        objFiltroPantalla.Canal = item.Canal.Trim();
+                        objAuditoria.Canal = item.Canal.Trim();
 
-                        objFiltroPantalla.TipoTienda = HomologarTipotienda(item.TipoTienda);
+                        objAuditoria.TipoTienda = HomologarTipotienda(item.TipoTienda);
 
-                        objFiltroPantalla.Alertas = item.Alertas?.ToString();
-                        objFiltroPantalla.Latitud = item.Latitude == null ? "" : item.Latitude.ToString().Trim();
-                        objFiltroPantalla.Longitud = item.Longitude == null ? "" : item.Longitude.ToString().Trim();
-                        objFiltroPantalla.Fecha_Comparar = item.Fecha;
-                        objFiltroPantalla.EsNuevo = true;
-                        objFiltroPantalla.interviewId = item.InterviewId.ToString().Trim();
-                        objFiltroPantalla.TipoPantalla = tipoPantalla;
+                        objAuditoria.Alertas = item.Alertas?.ToString();
+                        objAuditoria.Latitud = item.Latitude == null ? "" : item.Latitude.ToString().Trim();
+                        objAuditoria.Longitud = item.Longitude == null ? "" : item.Longitude.ToString().Trim();
+                        objAuditoria.Fecha_Comparar = item.Fecha;
+                        objAuditoria.EsNuevo = true;
+                        objAuditoria.interviewId = item.InterviewId.ToString().Trim();
+                        objAuditoria.TipoPantalla = tipoPantalla;
                         //ACA Convierte la distancia de Metros a KM.
-                        objFiltroPantalla.Distancia = ConvertirDistancia(item.Distance, objFiltroPantalla);
+                        objAuditoria.Distancia = ConvertirDistancia(item.Distance, objAuditoria);
 
-                        m_conexion.Insert(objFiltroPantalla);
+                        m_conexion.Insert(objAuditoria);
                     }
 
                 }
@@ -3375,7 +3375,7 @@ namespace StoreExecution.Servicios
                     m_conexion.DeleteAll<TB_StoreCheck_Alertas>();
                     foreach (var item in list)
                     {
-                        TB_StoreCheck_Alertas objFiltroPantalla = new TB_StoreCheck_Alertas
+                        TB_StoreCheck_Alertas objAlerta = new TB_StoreCheck_Alertas
                         {
                             interviewId = interviewid,
                             Item = item.Item.ToString(),
@@ -3383,7 +3383,7 @@ namespace StoreExecution.Servicios
 
                         };
 
-                        m_conexion.Insert(objFiltroPantalla);
+                        m_conexion.Insert(objAlerta);
                     }
 
                 }
@@ -3603,7 +3603,7 @@ namespace StoreExecution.Servicios
 
         }
 
-        public List<TB_StoreCheck_PDVInfo> GetTB_StoreCheck_PDVInfoById()
+        public List<TB_StoreCheck_PDVInfo> GetTB_StoreCheck_PDVInfoAll()
         {
             List<TB_StoreCheck_PDVInfo> lst = null;
             if (m_conexion is null)
@@ -3681,7 +3681,7 @@ namespace StoreExecution.Servicios
         }
 
 
-        public List<TB_StoreCheck_PDVInfo> GetTB_StoreCheck_PDVInfoByRutaId(Int32 _PDVId)
+        public List<TB_StoreCheck_PDVInfo> GetTB_StoreCheck_PDVInfoByPdvId(Int32 _PDVId)
         {
             List<TB_StoreCheck_PDVInfo> val = null;
             if (m_conexion is null)

@@ -33,10 +33,10 @@ namespace StoreExecution.Servicios
                 {
                     Request_StoreCkeck_Alertas _objCOnsulta = Request_StoreCkeck_Alertas.FromJson(_Result.ToString());
 
-                    var listInterView = _objRequest.Filters.Find(p => p.Meta.ContainsKey("interviewid"));
-                    if (listInterView != null)
+                    var filtroInterview = _objRequest.Filters.Find(p => p.Meta.ContainsKey("interviewid"));
+                    if (filtroInterview != null)
                     {
-                        var InterviewID = listInterView.Meta["interviewid"].ToString();
+                        var InterviewID = filtroInterview.Meta["interviewid"].ToString();
 
                         if (_objCOnsulta?.Result?.Alertas?.List != null)
                         {

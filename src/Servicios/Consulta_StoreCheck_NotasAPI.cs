@@ -30,7 +30,7 @@ namespace StoreExecution.Servicios
                     Request_StoreCkeck_Notas _objCOnsulta = Request_StoreCkeck_Notas.FromJson(_Result.ToString());
                     if (_objCOnsulta?.Result?.NoteList1?.List != null)
                     {
-                        Mt_PersisteMy_Dashboard_Notas(_objCOnsulta.Result.NoteList1.List);
+                        Mt_PersisteTB_StoreCheck_Notas(_objCOnsulta.Result.NoteList1.List);
                     }
                     else
                     {
@@ -55,7 +55,7 @@ namespace StoreExecution.Servicios
             return "OK";
         }
 
-        string Mt_PersisteMy_Dashboard_Notas(List[] _ObjConsulta)
+        string Mt_PersisteTB_StoreCheck_Notas(List[] _ObjConsulta)
         {
             try
             {

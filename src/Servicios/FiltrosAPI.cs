@@ -194,23 +194,23 @@ namespace StoreExecution.Servicios
             {
                 try
                 {
-                    var ResultadoFilter = RequestSemaforos.FromJson(_Result.ToString());
+                    var ResultadoSemaforos = RequestSemaforos.FromJson(_Result.ToString());
                     App.DbUtiles.LimpiarTB_Semaforos();
-                    if (ResultadoFilter != null)
+                    if (ResultadoSemaforos != null)
                     {
-                        if (ResultadoFilter.Result?.NoteList.Length > 0)
+                        if (ResultadoSemaforos.Result?.NoteList.Length > 0)
                         {
                             var ListaSemaforo = new List<TB_Semaforos>();
 
-                            if (ResultadoFilter != null && ResultadoFilter.Result?.NoteList.Length == 1)
+                            if (ResultadoSemaforos != null && ResultadoSemaforos.Result?.NoteList.Length == 1)
                             {
-                                var datosSemaforo = ResultadoFilter?.Result.NoteList[0];
+                                var datosSemaforo = ResultadoSemaforos?.Result.NoteList[0];
                                 var categoria = datosSemaforo.Name;
                                 Mt_InsertarSemaforos(JsonConvert.DeserializeObject<List<TB_Semaforos>>("[" + datosSemaforo.Rangos.Replace('.', ',').Replace('\'', '"') + "]"), categoria);
                             }
                             else
                             {
-                                foreach (var item in ResultadoFilter.Result.NoteList)
+                                foreach (var item in ResultadoSemaforos.Result.NoteList)
                                 {
                                     var categoria = item.Name;
                                     Mt_InsertarSemaforos(JsonConvert.DeserializeObject<List<TB_Semaforos>>(item.Rangos.Replace('.', ',').Replace('\'', '"')), categoria);
@@ -298,10 +298,10 @@ namespace StoreExecution.Servicios
         [JsonProperty("SemaforoName")]
         public string SemaforoName { get; set; }
 
-        public static JSONResponse[] FromJson(string json) => JsonConvert.DeserializeObject<JSONResponse[]>(json, Convertertidor.Settings);
+        public static JSONResponse[] FromJson(string json) => JsonConvert.DeserializeObject<JSONResponse[]>(json, Convertidor.Settings);
 
     }
-    internal static class Convertertidor
+    internal static class Convertidor
     {
         public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {

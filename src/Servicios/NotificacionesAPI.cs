@@ -59,23 +59,23 @@ namespace StoreExecution.Servicios
                 try
                 {
                     App.DbUtiles.LimpiarTB_Notificacion();
-                    var ResultadoFilter = RequestNotificacion.FromJson(_Result.ToString());
-                    if (ResultadoFilter != null)
+                    var ResultadoNotificaciones = RequestNotificacion.FromJson(_Result.ToString());
+                    if (ResultadoNotificaciones != null)
                     {
-                        if (ResultadoFilter.Result?.Length > 0)
+                        if (ResultadoNotificaciones.Result?.Length > 0)
                         {
                             App.DbUtiles.ValidarTablaNotificacion();
-                            foreach (var item in ResultadoFilter.Result)
+                            foreach (var item in ResultadoNotificaciones.Result)
                             {
 
-                                var ObjNotificacionFilter = new TB_Notificacion
+                                var ObjNotificacion = new TB_Notificacion
                                 {
                                     InterviewId = item.IdInterViewId,
                                     Nombre = item.Nombre,
                                     Total = item.Total
                                 };
-                                App.DbUtiles.Mt_Insert_Notificacion(ObjNotificacionFilter);
-                                _Notificacion.Add(ObjNotificacionFilter);
+                                App.DbUtiles.Mt_Insert_Notificacion(ObjNotificacion);
+                                _Notificacion.Add(ObjNotificacion);
                             }
 
                         }

@@ -62,7 +62,7 @@ namespace StoreExecution.ViewModels
         {
             try
             {
-                PDVInfo = App.DbUtiles.GetTB_StoreCheck_PDVInfoById().FirstOrDefault();
+                PDVInfo = App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().FirstOrDefault();
                 var _lstAlertas = App.DbUtiles.GetTB_StoreCheck_AlertasAll();
                 if (_lstAlertas?.Count > 0)
                 {

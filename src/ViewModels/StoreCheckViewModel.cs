@@ -198,7 +198,7 @@ namespace StoreExecution.ViewModels
 
                 }
 
-                var pdvInfo = App.DbUtiles.GetTB_StoreCheck_PDVInfoById().FirstOrDefault();
+                var pdvInfo = App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().FirstOrDefault();
                 if (pdvInfo != null)
                 {
                     CantAlertas = pdvInfo.Alertas;

@@ -61,7 +61,7 @@ namespace StoreExecution.Tests
             Assert.Equal("Surtido|Gaseosa Cola 400 ml|Agotado; Surtido|Agua sin gas 600 ml|Presente; Surtido|Jugo de naranja 1 L|Presente; "
                 + "Precio|Gaseosa Cola 400 ml|$ 2.800; Precio|Agua sin gas 600 ml|$ 2.300; Exhibición|Nevera de marca|1 frentes; "
                 + "Exhibición|Góndola de bebidas|4 frentes; Material POP|Afiche de temporada|Visible; Material POP|Cenefa de precios|Visible", Items(vm));
-            var pdv = App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single();
+            var pdv = App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().Single();
             Assert.Equal((1005L, "PDV-1005", 1012005L), (pdv.PdvId, pdv.PdvRefId, pdv.InterviewId));
             Assert.Equal("B|Andrea Gil|Colombia|Andina|GEC 2|6.2442|-75.5812",
                 string.Join("|", pdv.Cluster, pdv.Vendedor, pdv.Pais, pdv.Region, pdv.Gec, pdv.Latitude, pdv.Longitude));
@@ -140,13 +140,13 @@ namespace StoreExecution.Tests
             // More than 10 digits: the check's message, and the detail stays; Cancelar just closes the search.
             await Buscar("12345678901");
             Assert.Contains("[Alert] Store Execution: Número de interview no válido para consulta.", Telefono.Pantalla());
-            Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single().Nombre);
+            Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().Single().Nombre);
             await Entorno.Tocar("IcoFiltro");
             Assert.True(vm.PopupBuscarVisible);
             Assert.Null(Telefono.Escribir("txtBuscar", "1012001"));
             await Entorno.Tocar("Cancelar");
             Assert.False(vm.PopupBuscarVisible);
-            Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single().Nombre);
+            Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().Single().Nombre);
         }
     }
 }

@@ -124,7 +124,7 @@ namespace StoreExecution.Tests
                 Assert.Null(Telefono.Escribir("txtBuscar", "1012006"));
                 await Entorno.Tocar("Buscar");
                 Assert.Contains("[Toast] No hay conexión a internet. Verifique su red de datos..", Telefono.Pantalla());
-                Assert.Equal("Tienda La Esquina", App.DbUtiles.GetTB_StoreCheck_PDVInfoById().Single().Nombre);
+                Assert.Equal("Tienda La Esquina", App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().Single().Nombre);
             }
             finally
             {
