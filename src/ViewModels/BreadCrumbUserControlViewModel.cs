@@ -124,12 +124,12 @@ namespace StoreExecution.ViewModels
             }
             if (resumPDVs == null)
                 return;
-            DateTime FechaActualizacion = this.FechaActualizacion;
+            DateTime fechaAnterior = this.FechaActualizacion;
             this.FechaActualizacion = resumPDVs.Fecha_Actualizacion;
             if ((DateTime.Now.Subtract(resumPDVs.Fecha_Actualizacion)).TotalHours > 24)
             {
                 ColorLastUpTime = "Red";
-                if (FechaActualizacion != resumPDVs.Fecha_Actualizacion)
+                if (fechaAnterior != resumPDVs.Fecha_Actualizacion)
                     Refrescar(false);
             }
         }

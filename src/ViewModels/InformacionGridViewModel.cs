@@ -21,8 +21,4 @@ namespace StoreExecution.ViewModels
 
         }
     }
-
-    class Icommand
-    {
-    }
 }

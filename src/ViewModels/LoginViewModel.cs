@@ -223,14 +223,14 @@ namespace StoreExecution.ViewModels
 
                 using (var progress = UserDialogs.Instance.Loading("Validando Usuario", maskType: MaskType.Black))
                 {
-                    Servicios.UsuarioAPI userInfo = new Servicios.UsuarioAPI();                    
+                    Servicios.UsuarioAPI usuarioAPI = new Servicios.UsuarioAPI();                    
                     cognitoAccess = await cognitoAuth.ValidateUser(email, password);
                     await cognitoAuth.RefreshIdentityToken(cognitoAccess.SessionTokens.RefreshToken);
 
 
                     progress.Title = "Consultando datos de usuario y estudios";
 
-                    responseUser = await userInfo.GetUserInfo(cognitoAccess.SessionTokens.IdToken);
+                    responseUser = await usuarioAPI.GetUserInfo(cognitoAccess.SessionTokens.IdToken);
 
                     progress.Title = "Descargando Foto";
                     if (!string.IsNullOrEmpty(responseUser.User.PhotoUrl))
@@ -241,8 +241,8 @@ namespace StoreExecution.ViewModels
                             _ArrFoto = wc.DownloadData(responseUser.User.PhotoUrl);
                         }
 
-                        var tt = new MemoryStream(_ArrFoto);
-                        FotoUsuario = ImageSource.FromStream(() => { return tt; });
+                        var fotoStream = new MemoryStream(_ArrFoto);
+                        FotoUsuario = ImageSource.FromStream(() => { return fotoStream; });
                     }
                     Request_DatosUsuario objDatosUsuario = Request_DatosUsuario.FromJson(responseUser.User.Setting);
                     if (objDatosUsuario != null)
@@ -468,8 +468,8 @@ namespace StoreExecution.ViewModels
                     }
                 }
             }
-            catch(System.Exception asd) {
-                Console.Write(asd.Message);
+            catch(System.Exception ex) {
+                Console.Write(ex.Message);
             }
         }
 

@@ -21,8 +21,7 @@ namespace StoreExecution.ViewModels
 
         public List<TB_MyDashboard_Auditorias> Tbmydashboardauditorias()
         {
-            var tb_MyDashboard_AuditoriasAll = App.DbUtiles.GetTB_MyDashboard_AuditoriasAll(null, null, TipoPantalla);
-            return tb_MyDashboard_AuditoriasAll;
+            return App.DbUtiles.GetTB_MyDashboard_AuditoriasAll(null, null, TipoPantalla);
         }
 
         public List<CustomPin> Pines()

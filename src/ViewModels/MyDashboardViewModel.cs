@@ -532,11 +532,11 @@ namespace StoreExecution.ViewModels
         {
             try
             {
-                List<TB_MyDashboard_Rutas> auditorias = App.DbUtiles.GetTB_MyDashboard_RutasAll();
+                List<TB_MyDashboard_Rutas> rutas = App.DbUtiles.GetTB_MyDashboard_RutasAll();
 
-                if (auditorias != null && auditorias.Count > 0)
+                if (rutas != null && rutas.Count > 0)
                 {
-                    TBMyDashboardRutas = new ObservableCollection<TB_MyDashboard_Rutas>(auditorias);
+                    TBMyDashboardRutas = new ObservableCollection<TB_MyDashboard_Rutas>(rutas);
                     this.LVerNotaICE = LVerNotaICE;
                 }
                 else
@@ -565,10 +565,10 @@ namespace StoreExecution.ViewModels
             string CodSemaforo = App.DNSettings.SemaforObjectType.ToString();
             string pantalla = App.DbUtiles.MT_GetOrdenPantalla(2);
             List<TB_Filtros_X_Pantalla> lst_filtros = App.DbUtiles.Obtener_TB_Filtros_X_Pantalla(pantalla);
-            TB_Filtros_X_Pantalla lExiste = lst_filtros.Find(p => p.ObjectType == CodSemaforo && !string.IsNullOrEmpty(p.ValorSeleccionado));
-            if (lExiste != null)
+            TB_Filtros_X_Pantalla filtroSemaforo = lst_filtros.Find(p => p.ObjectType == CodSemaforo && !string.IsNullOrEmpty(p.ValorSeleccionado));
+            if (filtroSemaforo != null)
             {
-                List<TB_MyDashboard_Notas> DescartadasdeSemaforo = notas.Where(z => z.Id != lExiste.ValorSeleccionado && z.Id != "0").ToList();
+                List<TB_MyDashboard_Notas> DescartadasdeSemaforo = notas.Where(z => z.Id != filtroSemaforo.ValorSeleccionado && z.Id != "0").ToList();
                 if (DescartadasdeSemaforo != null)
                 {
                     foreach (TB_MyDashboard_Notas r in DescartadasdeSemaforo)

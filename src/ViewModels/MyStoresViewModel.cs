@@ -368,10 +368,10 @@ namespace StoreExecution.ViewModels
                 sPantalla = App.DbUtiles.MT_GetOrdenPantalla(2);
             }
             List<TB_Filtros_X_Pantalla> Filtros = App.DbUtiles.Obtener_TB_Filtros_X_Pantalla(sPantalla);
-            TB_Filtros_X_Pantalla lExiste = Filtros.Find(p => p.ObjectType == CodSemaforo && !string.IsNullOrEmpty(p.ValorSeleccionado));
-            if (lExiste != null)
+            TB_Filtros_X_Pantalla filtroSemaforo = Filtros.Find(p => p.ObjectType == CodSemaforo && !string.IsNullOrEmpty(p.ValorSeleccionado));
+            if (filtroSemaforo != null)
             {
-                List<TB_MyDashboard_Notas> lExclusionLista = ListaTiles.Where(z => z.Id != lExiste.ValorSeleccionado && z.Id != "0").ToList();
+                List<TB_MyDashboard_Notas> lExclusionLista = ListaTiles.Where(z => z.Id != filtroSemaforo.ValorSeleccionado && z.Id != "0").ToList();
                 if (lExclusionLista != null)
                     foreach (TB_MyDashboard_Notas objeto in lExclusionLista)
                     {

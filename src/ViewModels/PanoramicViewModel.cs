@@ -66,8 +66,8 @@ namespace StoreExecution.ViewModels
         {
             if (filtros.Find(p => p.Type == "13") == null)
             {
-                var olaanterior = App.DbUtiles.Obtener_Ultima_Ola();
-                filtros.Add(olaanterior);
+                var ultimaOla = App.DbUtiles.Obtener_Ultima_Ola();
+                filtros.Add(ultimaOla);
             }
 
             UltimoFiltros = filtros?.ToList();

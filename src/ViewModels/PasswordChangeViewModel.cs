@@ -59,13 +59,13 @@ namespace StoreExecution.ViewModels
         }
         public async void UpdatePasswordRequest()
         {
-            AuthAWSCredentials aa = new AuthAWSCredentials();
+            AuthAWSCredentials authAWS = new AuthAWSCredentials();
             try
             {
                 var userToken = App.CurrentUser.Usu_Correo;
                 using (UserDialogs.Instance.Loading("Procesando", null, null, true, MaskType.None))
                 {
-                    await aa.ChangePassword(userToken, PasswordOld, PasswordNew);
+                    await authAWS.ChangePassword(userToken, PasswordOld, PasswordNew);
                 }
                 App.CurrentUser = null;
 

@@ -66,9 +66,9 @@ namespace StoreExecution.ViewModels
             {
                 return previewImageCommand ??
                     (new Command<int>(
-                        (int img) =>
+                        (int photoId) =>
                         {
-                            var imgObj = pdvPhotos.Single(x => x.Id == img);
+                            var imgObj = pdvPhotos.Single(x => x.Id == photoId);
                             PreviewImagen = new PreviewImagenDetails()
                             {
                                 PreviewImagenUrl = imgObj == null ? "Thumbnail.png" : imgObj.PhotoUrl,

@@ -116,8 +116,8 @@ namespace StoreExecution.ViewModels
 
                 foreach (View item in grillas)
                 {
-                    EntryFilter tmpEF = ((Grid)item).Children[0] as EntryFilter;
-                    CargarCombosHijos(tmpEF.SelectedItem, tmpEF);
+                    EntryFilter filtro = ((Grid)item).Children[0] as EntryFilter;
+                    CargarCombosHijos(filtro.SelectedItem, filtro);
                 }
             }
             catch (Exception ex)
@@ -293,7 +293,7 @@ namespace StoreExecution.ViewModels
             ObjFiltroSeleccionado.SelectedItem = Fil;
 
             MT_LimpiarCombos_FiltrosHijos(ObjFiltroSeleccionado);
-            EV_AutoCompleteCharacterList_SelectionChanged(Fil);
+            EV_FiltroSeleccionado(Fil);
         }
 
         private void Btn_Clicked(object sender, EventArgs e)
@@ -401,19 +401,19 @@ namespace StoreExecution.ViewModels
         {
             foreach (Grid item in Stack.Children.Where(v => v is Grid && ((v as Grid).Children[0] as EntryFilter).SelectedItem == null))
             {
-                EntryFilter pikcer = item.Children[0] as EntryFilter;
-                string strDefault = pikcer.Default.Trim();
-                var list = pikcer.DataSource;
+                EntryFilter combo = item.Children[0] as EntryFilter;
+                string strDefault = combo.Default.Trim();
+                var list = combo.DataSource;
                 if (strDefault != "0" && !string.IsNullOrEmpty(strDefault) && list != null && list.Count > 0 && !string.IsNullOrEmpty(strDefault))
                     switch (strDefault.ToUpper())
                     {
                         case "MAX":
-                            pikcer.SelectedItem = list.OrderByDescending(z => z.Id).FirstOrDefault();
+                            combo.SelectedItem = list.OrderByDescending(z => z.Id).FirstOrDefault();
                             break;
                         case "MIN":
-                            pikcer.SelectedItem = list.OrderBy(z => z.Id).FirstOrDefault();
+                            combo.SelectedItem = list.OrderBy(z => z.Id).FirstOrDefault();
                             break;
-                        default: pikcer.SelectedItem = list.FirstOrDefault(p => p.Id == (DNUtils.IsNumeric(strDefault) ? Convert.ToInt32(strDefault) : 0)); //Valor númerico del filtro
+                        default: combo.SelectedItem = list.FirstOrDefault(p => p.Id == (DNUtils.IsNumeric(strDefault) ? Convert.ToInt32(strDefault) : 0)); //Valor númerico del filtro
                             break;
                     }
             }
@@ -426,41 +426,41 @@ namespace StoreExecution.ViewModels
             try
             {
                 DiccionarioSeleccionados.Clear();
-                EntryFilter pikcer;
+                EntryFilter combo;
 
                 foreach (View item in ((StackLayout)((ScrollView)_VLpagina.Content).Content).Children.Where(p => p.GetType() == typeof(Grid)))
                 {
-                    pikcer = ((Grid)item).Children[0] as EntryFilter;
-                    string strDefault = pikcer.Default.Trim();
-                    var list = pikcer.DataSource;
+                    combo = ((Grid)item).Children[0] as EntryFilter;
+                    string strDefault = combo.Default.Trim();
+                    var list = combo.DataSource;
 
                     if (strDefault != "0" && !string.IsNullOrEmpty(strDefault))
                     {
                         if (list?.Count == 0)
                         {
-                            list = App.DbUtiles.CargarListaFiltrosHomologada(pikcer.IdTipoFiltro, pikcer.TipoFiltroId);
-                            pikcer.DataSource = list;
+                            list = App.DbUtiles.CargarListaFiltrosHomologada(combo.IdTipoFiltro, combo.TipoFiltroId);
+                            combo.DataSource = list;
                         }
 
                         if (list != null && list.Count > 0 && !string.IsNullOrEmpty(strDefault))
                         switch (strDefault.ToUpper())
                         {
                             case "MAX":
-                                pikcer.SelectedItem = list.OrderByDescending(z => z.Id).FirstOrDefault();
+                                combo.SelectedItem = list.OrderByDescending(z => z.Id).FirstOrDefault();
                                 break;
                             case "MIN":
-                                pikcer.SelectedItem = list.OrderBy(z => z.Id).FirstOrDefault();
+                                combo.SelectedItem = list.OrderBy(z => z.Id).FirstOrDefault();
                                 break;
-                            default: pikcer.SelectedItem = list.FirstOrDefault(p => p.Id == (DNUtils.IsNumeric(strDefault) ? Convert.ToInt32(strDefault) : 0)); //Valor númerico del filtro
+                            default: combo.SelectedItem = list.FirstOrDefault(p => p.Id == (DNUtils.IsNumeric(strDefault) ? Convert.ToInt32(strDefault) : 0)); //Valor númerico del filtro
                                 break;
                         }
                     }
                     else
                     {
-                        pikcer.SelectedItem = null;
-                        if (!string.IsNullOrEmpty(pikcer.TipoFiltroPadreId))
+                        combo.SelectedItem = null;
+                        if (!string.IsNullOrEmpty(combo.TipoFiltroPadreId))
                         {
-                            pikcer.IsEnabled = false;
+                            combo.IsEnabled = false;
                         }
                     }
                 }
@@ -539,7 +539,7 @@ namespace StoreExecution.ViewModels
             return ObjStack;
         }
 
-        private void EV_AutoCompleteCharacterList_SelectionChanged(TB_Filtro ObjFiltro)
+        private void EV_FiltroSeleccionado(TB_Filtro ObjFiltro)
         {
             CargarCombosHijos(ObjFiltro, ObjFiltroSeleccionado);
         }

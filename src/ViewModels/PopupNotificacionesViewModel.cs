@@ -44,7 +44,7 @@ namespace StoreExecution.ViewModels
             {
                 notificacionSeleccionada = value;
                 if (value != null)
-                    VerDetalleRuta();
+                    VerDetalle();
                 OnPropertyChanged("NotificacionSeleccionada");
             }
         }
@@ -55,7 +55,7 @@ namespace StoreExecution.ViewModels
             ListaNotificaciones = new ObservableCollection<TB_Notificacion>(_ListaNotificaciones);
         }
 
-        async void VerDetalleRuta()
+        async void VerDetalle()
         {
             if (DNUtils.ValidarConexion() && NotificacionSeleccionada != null)
             {

@@ -73,7 +73,6 @@ namespace StoreExecution.ViewModels
         public PopupRecuperarClaveViewModel()
         {  
             CodigoVerificacionRecuperado = "";
-            CodigoVerificacionRecuperado = "";
 
             CancelarCommand = new Command(MT_CancelarCommand);            
             CambiarClaveCommand = new Command(MT_CambiarClaveCommand);

@@ -33,9 +33,9 @@ namespace StoreExecution.ViewModels
             if (!DNUtils.ValidarConexion())
                 return false;
            
-            List<Models.TB_Semaforos> TB_Semaforos = App.DbUtiles.Obtener_RangosSemaforo(NombreTileSeleccionado);
+            List<Models.TB_Semaforos> semaforos = App.DbUtiles.Obtener_RangosSemaforo(NombreTileSeleccionado);
 
-            if (TB_Semaforos == null || (TB_Semaforos != null && !TB_Semaforos.Any()))
+            if (semaforos == null || (semaforos != null && !semaforos.Any()))
             {
                 using (UserDialogs.Instance.Loading("Consultando semáforos"))
                 {
@@ -43,13 +43,13 @@ namespace StoreExecution.ViewModels
                     await apiFiltros.PostSemaforsInfo();
                 }
                 
-                TB_Semaforos = App.DbUtiles.Obtener_RangosSemaforo(NombreTileSeleccionado);
+                semaforos = App.DbUtiles.Obtener_RangosSemaforo(NombreTileSeleccionado);
             }
 
-            if (TB_Semaforos?.Count == 0)
+            if (semaforos?.Count == 0)
                 return false;
 
-            var grupoBotonesSemaforo = TB_Semaforos.GroupBy(test => test.Categoria);
+            var grupoBotonesSemaforo = semaforos.GroupBy(semaforo => semaforo.Categoria);
 
             if (grupoBotonesSemaforo.Any())
             {

@@ -131,8 +131,8 @@ namespace StoreExecution.ViewModels
 
                     if (Navegacion.ModalStack.Count == 0)
                     {
-                        var stp = new Views.Popups.PopupAlertasPage(Navegacion, Interviewid);
-                        await Navegacion.PushModalAsync(stp);
+                        var popupAlertas = new Views.Popups.PopupAlertasPage(Navegacion, Interviewid);
+                        await Navegacion.PushModalAsync(popupAlertas);
                     } 
                 }
                
@@ -257,13 +257,13 @@ namespace StoreExecution.ViewModels
                     //Calcular el alto del Grid para que abarque el texto completo varias líneas
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var maxIem = tb_StoreCheck_Items.Aggregate("", (max, cur) => max.Length > cur.Item.Length ? max : cur.Item); //busca el texto mas largo
-                        if (maxIem.Length > 0)
+                        var maxItem = tb_StoreCheck_Items.Aggregate("", (max, cur) => max.Length > cur.Item.Length ? max : cur.Item); //busca el texto mas largo
+                        if (maxItem.Length > 0)
                         {
-                            int calcularAlo = maxIem.Length / 30 * 18;
-                            if (rowHeight < calcularAlo)
+                            int altoCalculado = maxItem.Length / 30 * 18;
+                            if (rowHeight < altoCalculado)
                             {
-                                RowHeight = calcularAlo;
+                                RowHeight = altoCalculado;
                             }
                         }
                     }
