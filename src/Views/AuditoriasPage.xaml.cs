@@ -24,10 +24,10 @@ namespace StoreExecution.Views
             InitializeComponent();
 
             // Establecemos el evento del gesto
-            MyDashboardViewModel mt = this.BindingContext as MyDashboardViewModel;
+            MyDashboardViewModel vm = this.BindingContext as MyDashboardViewModel;
 
             var tapOrden = new TapGestureRecognizer();
-            tapOrden.Tapped += mt.Mt_CallPopupOrden;
+            tapOrden.Tapped += vm.Mt_CallPopupOrden;
             ImagenOrden.GestureRecognizers.Add(tapOrden);
 
             var tapMapa = new TapGestureRecognizer();

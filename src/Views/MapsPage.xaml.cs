@@ -76,16 +76,15 @@ namespace StoreExecution.Views
             InitializeComponent();
 
             var pins = vm.Pines();
-            var IEnumerableList = pins as IEnumerable<CustomPin>;
 
-            if (IEnumerableList.Count() > 0)
+            if (pins.Count() > 0)
             {
                 // FUNCIONALIDAD PARA QUE FOQUEE LOS PUNTOS 
-                double LongitudMenor = IEnumerableList.Min(d => d.Position.Longitude);
-                double LatitudMenor = IEnumerableList.Min(d => d.Position.Latitude);
-                double LongitudMayor = IEnumerableList.Max(d => d.Position.Longitude);
-                double LatitudMayor = IEnumerableList.Max(d => d.Position.Latitude);
-                var zoom = new Position((LatitudMenor + LatitudMayor) / 2, (LongitudMenor + LongitudMayor) / 2);
+                double LongitudMenor = pins.Min(d => d.Position.Longitude);
+                double LatitudMenor = pins.Min(d => d.Position.Latitude);
+                double LongitudMayor = pins.Max(d => d.Position.Longitude);
+                double LatitudMayor = pins.Max(d => d.Position.Latitude);
+                var centro = new Position((LatitudMenor + LatitudMayor) / 2, (LongitudMenor + LongitudMayor) / 2);
 
                 var requiredRadius = CalculateDistance(LatitudMenor, LongitudMenor, LatitudMayor, LongitudMayor, 'K');
                 if (requiredRadius.ToString().Contains("NaN"))
@@ -95,9 +94,9 @@ namespace StoreExecution.Views
 
                 customMap.CustomPins = pins;
 
-                var syncContext2 = SynchronizationContext.Current;
-                PintarPines(pins, syncContext2);
-                customMap.MoveToRegion(MapSpan.FromCenterAndRadius(zoom, Distance.FromKilometers(requiredRadius)));
+                var syncContext = SynchronizationContext.Current;
+                PintarPines(pins, syncContext);
+                customMap.MoveToRegion(MapSpan.FromCenterAndRadius(centro, Distance.FromKilometers(requiredRadius)));
             }
             else
             {

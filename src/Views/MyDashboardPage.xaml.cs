@@ -79,7 +79,7 @@ namespace StoreExecution.Views
             // Verificando Conexión
             if (!DNUtils.IsConnected())
             {
-                ((ToolbarItem)ToolbarItems[1]).Icon.File = "IconDesconectado.png";
+                ToolbarItems[1].Icon.File = "IconDesconectado.png";
             }
 
             // Verifica consulta incial

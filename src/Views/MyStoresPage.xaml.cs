@@ -208,7 +208,7 @@ namespace StoreExecution.Views
             {
                 if (!string.IsNullOrEmpty(RutaID))
                 {
-                    ObjBarra.OcultarRefrescar();
+                    ObjBarra.OcultarNotificaciones();
                 }
                 var objViewModel = (BreadCrumbUserControlViewModel)ObjBarra.BindingContext;
                 objViewModel.PDVCant = "0";

@@ -140,12 +140,12 @@ namespace StoreExecution.Views
         {
             try
             {
-                PopupFiltrosViewModel obj = (PopupFiltrosViewModel)(sender as PopupFiltrosPage).BindingContext;
+                PopupFiltrosViewModel vmFiltro = (PopupFiltrosViewModel)(sender as PopupFiltrosPage).BindingContext;
 
-                if (obj.ListaFiltrosSeleccionados != null)
+                if (vmFiltro.ListaFiltrosSeleccionados != null)
                 {
-                    if (obj.ListaFiltrosSeleccionados.Count(x => x != null) > 0)
-                        await vm.Mt_RefrescarDatos(obj.ListaFiltrosSeleccionados.Where(p => p != null).ToList(), _NombrePantalla, true);
+                    if (vmFiltro.ListaFiltrosSeleccionados.Count(x => x != null) > 0)
+                        await vm.Mt_RefrescarDatos(vmFiltro.ListaFiltrosSeleccionados.Where(p => p != null).ToList(), _NombrePantalla, true);
                     else
                         this.Mt_InvocaConsultaDefault();
 

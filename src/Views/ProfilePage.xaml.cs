@@ -124,7 +124,7 @@ namespace StoreExecution.Views
             await Navigation.PushAsync(new PasswordChangePage());
         }
 
-        private async void ToolbarItemFiltro_Clicked(object sender, EventArgs e)
+        private async void ToolbarItemNotificaciones_Clicked(object sender, EventArgs e)
         {
             try
             {

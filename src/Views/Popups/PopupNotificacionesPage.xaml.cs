@@ -35,8 +35,8 @@ namespace StoreExecution.Views.Popups
 
         private void ObjGestureInterviewId_Tapped(object sender, EventArgs e)
         {
-            var b = (Label)sender;
-            switch (b.Text)
+            var encabezado = (Label)sender;
+            switch (encabezado.Text)
             {
                 case "InterViewId":
                     if (OrdenInterview)

@@ -60,16 +60,16 @@ namespace StoreExecution.Views.UserControls
 				vm.BreadCrumbs = "/";
 			}
 
-            TapGestureRecognizer tapGestureRecognizer2 = new TapGestureRecognizer();
-            tapGestureRecognizer2.Tapped += (a, b) =>
+            TapGestureRecognizer tapActualizar = new TapGestureRecognizer();
+            tapActualizar.Tapped += (a, b) =>
             {
                 vm.Refrescar(true);
             };
-            ImagenActualizar.GestureRecognizers.Add(tapGestureRecognizer2);
+            ImagenActualizar.GestureRecognizers.Add(tapActualizar);
 
-            TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
-            tapGestureRecognizer.Tapped += TapNotificaciones_Tapped;
-            notificacionGrid.GestureRecognizers.Add(tapGestureRecognizer);
+            TapGestureRecognizer tapNotificaciones = new TapGestureRecognizer();
+            tapNotificaciones.Tapped += TapNotificaciones_Tapped;
+            notificacionGrid.GestureRecognizers.Add(tapNotificaciones);
         }
 
 
@@ -113,7 +113,7 @@ namespace StoreExecution.Views.UserControls
 			string lastTime = DateTime.Now.ToString("hh-mm");
 		}
 
-        public void OcultarRefrescar()
+        public void OcultarNotificaciones()
         {
             notificacionGrid.IsVisible = false;
         }
@@ -121,8 +121,8 @@ namespace StoreExecution.Views.UserControls
         {
             vm.TotalNotificaciones = 0;
             vm.VerNotificaciones = false;
-            NotificacionesAPI spIncidente = new NotificacionesAPI();
-            ListaNotificaciones = await spIncidente.ConsultarNotificacionesUsuario();
+            NotificacionesAPI notificacionesAPI = new NotificacionesAPI();
+            ListaNotificaciones = await notificacionesAPI.ConsultarNotificacionesUsuario();
             if (ListaNotificaciones != null && ListaNotificaciones.Count > 0)
             {
                vm.TotalNotificaciones= Convert.ToInt32(ListaNotificaciones.FirstOrDefault().Total);
