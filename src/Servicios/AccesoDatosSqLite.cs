@@ -1312,7 +1312,7 @@ namespace StoreExecution.Servicios
                         string nombrePantalla = string.IsNullOrEmpty(App.PaginaActual) ? App.DbUtiles.MT_GetOrdenPantalla(1) : App.PaginaActual;
 
                         //Para la pantalla de detalle cambiar el nombre del reporte
-                        if (nombrePantalla == App.DbUtiles.MT_GetOrdenPantalla(3) + "_Detalle")
+                        if (nombrePantalla == App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores) + "_Detalle")
                         {
                             lstFiltrosUsados = App.DbUtiles.Obtener_TB_Filtros_X_Pantalla(App.DbUtiles.MT_GetOrdenPantalla(2));
                             if (Application.Current.Properties.ContainsKey("FiltrosDetalleMyStores"))
@@ -1340,7 +1340,7 @@ namespace StoreExecution.Servicios
                         }
 
 
-                        if (nombrePantalla == App.DbUtiles.MT_GetOrdenPantalla(4) && Application.Current.Properties.ContainsKey("CanalStoreCheckTitulo"))
+                        if (nombrePantalla == App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle) && Application.Current.Properties.ContainsKey("CanalStoreCheckTitulo"))
                         {
                             TB_Filtro filtroSelStoreCheck = Application.Current.Properties["CanalStoreCheckTitulo"] as TB_Filtro;
                             if (filtroSelStoreCheck != null)
@@ -2662,7 +2662,7 @@ namespace StoreExecution.Servicios
                    {
                        if (isDetalle)
                        {
-                           nombrePantalla = App.DbUtiles.MT_GetOrdenPantalla(4);
+                           nombrePantalla = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle);
                        }
                        else
                        {

@@ -249,7 +249,7 @@ namespace StoreExecution.ViewModels
 
         async void ConservarFiltros()
         {
-            Application.Current.Properties[$"Filtros{(string.IsNullOrEmpty(RutaId) ? NombrePantalla : App.DbUtiles.MT_GetOrdenPantalla(4))}"] = UltimoFiltros;
+            Application.Current.Properties[$"Filtros{(string.IsNullOrEmpty(RutaId) ? NombrePantalla : App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle))}"] = UltimoFiltros;
             await Application.Current.SavePropertiesAsync();
         }
 
@@ -328,7 +328,7 @@ namespace StoreExecution.ViewModels
 
                         // Cantidad Pdvs
                         ConsultaPDVCantAPI ObjConsultaPdvCant = new ConsultaPDVCantAPI();
-                        var Tarea3 = Task.Run(() => ObjConsultaPdvCant.PostPDVCantInfo(_objRequest, (IsDetalle) ? App.DbUtiles.MT_GetOrdenPantalla(4) : _NombrePagina));
+                        var Tarea3 = Task.Run(() => ObjConsultaPdvCant.PostPDVCantInfo(_objRequest, (IsDetalle) ? App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle) : _NombrePagina));
 
                         await Task.WhenAll(Tarea1, Tarea2, Tarea3);
 
@@ -362,8 +362,8 @@ namespace StoreExecution.ViewModels
             List<TB_MyDashboard_Notas> ListaTiles = App.DbUtiles.GetTB_MyDashboard_NotasAll((IsDetalle) ? TipoPantallaEnum.MyStoresDetalle : TipoPantallaEnum.MyStores);
             string CodSemaforo = App.DNSettings.SemaforObjectType.ToString();
 
-            string sPantalla = App.DbUtiles.MT_GetOrdenPantalla(3);
-            if (App.PaginaActual == App.DbUtiles.MT_GetOrdenPantalla(3) + "_Detalle")
+            string sPantalla = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores);
+            if (App.PaginaActual == App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores) + "_Detalle")
             {
                 sPantalla = App.DbUtiles.MT_GetOrdenPantalla(2);
             }

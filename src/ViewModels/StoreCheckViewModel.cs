@@ -100,9 +100,9 @@ namespace StoreExecution.ViewModels
             BuscarPopupCommand = new Command(MT_BuscarPopupCommand);
             CancelPopupCommand = new Command(MT_CancelarPopupCommand);
             HistoricoAlertasCommand = new Command(MT_AlertasPopupCommand);
-            _NombrePantalla = App.DbUtiles.MT_GetOrdenPantalla(4);
+            _NombrePantalla = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle);
 
-            App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla(4); //CALCULA LA PAGINA ACTUAL, ESTA SE PARA ENVIAR EL QUERYREQUEST
+            App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle); //CALCULA LA PAGINA ACTUAL, ESTA SE PARA ENVIAR EL QUERYREQUEST
         }
 
         public StoreCheckViewModel(StoreCheckPage PaginaSC, string interviewId)

@@ -146,9 +146,9 @@ namespace StoreExecution.Views
                 {
                     var getFiltros = new FiltrosAPI();
                     await getFiltros.CargarFiltros();
-                    if (Application.Current.Properties.ContainsKey("Filtros" + App.DbUtiles.MT_GetOrdenPantalla(4)))
+                    if (Application.Current.Properties.ContainsKey("Filtros" + App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle)))
                     {
-                        Application.Current.Properties.Remove("Filtros" + App.DbUtiles.MT_GetOrdenPantalla(4));
+                        Application.Current.Properties.Remove("Filtros" + App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle));
                         await Application.Current.SavePropertiesAsync();
                     }
 

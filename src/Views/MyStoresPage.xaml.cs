@@ -35,7 +35,7 @@ namespace StoreExecution.Views
         {
             InitializeComponent();
             RutaID = RutaId;
-            _NombrePantalla = App.DbUtiles.MT_GetOrdenPantalla(3);
+            _NombrePantalla = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores);
             vm = BindingContext as MyStoresViewModel;
             vm.Navegacion = Navigation;
             vm.NombrePantalla = _NombrePantalla;
@@ -43,11 +43,11 @@ namespace StoreExecution.Views
             vm.RutaId = RutaId;
             if (RutaId == null)
             {
-                App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla(3);
+                App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores);
             }
             else
             {
-                App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla(3) + "_Detalle";
+                App.PaginaActual = App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.MyStores) + "_Detalle";
                 if (Application.Current.Properties.ContainsKey("FiltrosDetalleMyStores"))
                 {
                     Application.Current.Properties["FiltrosDetalleMyStores"] = null;
@@ -142,9 +142,9 @@ namespace StoreExecution.Views
                 {
                     var consultarFiltros = new StoreExecution.Servicios.FiltrosAPI();
                     await consultarFiltros.CargarFiltros();
-                    if (string.IsNullOrEmpty(RutaID) &&  Application.Current.Properties.ContainsKey("Filtros" + App.DbUtiles.MT_GetOrdenPantalla(4)))
+                    if (string.IsNullOrEmpty(RutaID) &&  Application.Current.Properties.ContainsKey("Filtros" + App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle)))
                     {
-                        Application.Current.Properties.Remove("Filtros" + App.DbUtiles.MT_GetOrdenPantalla(4));
+                        Application.Current.Properties.Remove("Filtros" + App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle));
                         await Application.Current.SavePropertiesAsync();
                     }
                     PopupFiltrosPage _Popup;
@@ -221,7 +221,7 @@ namespace StoreExecution.Views
                 }
                 else
                 {
-                    objViewModel.MT_RefrescarBreadCrumb(App.DbUtiles.MT_GetOrdenPantalla(4));
+                    objViewModel.MT_RefrescarBreadCrumb(App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle));
                 }
             }
             catch (Exception)

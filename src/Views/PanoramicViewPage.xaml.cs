@@ -108,9 +108,9 @@ namespace StoreExecution.Views
                     await objAPI.CargarFiltros();
 
                     //limpiar ultimo filtro si se regresa atras en la 2da pantalla
-                    if (Application.Current.Properties.ContainsKey(string.Format("Filtros{0}", App.DbUtiles.MT_GetOrdenPantalla(4))))
+                    if (Application.Current.Properties.ContainsKey(string.Format("Filtros{0}", App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle))))
                     {
-                        Application.Current.Properties.Remove(string.Format("Filtros{0}", App.DbUtiles.MT_GetOrdenPantalla(4)));
+                        Application.Current.Properties.Remove(string.Format("Filtros{0}", App.DbUtiles.MT_GetOrdenPantalla((int)PantallasFiltros.Detalle)));
                         await Application.Current.SavePropertiesAsync();
                     }
 
