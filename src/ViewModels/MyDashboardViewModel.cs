@@ -241,7 +241,6 @@ namespace StoreExecution.ViewModels
             Horizontal = StackOrientation.Horizontal;
 
             ObjICE = App.DbUtiles.GetTB_MyDashboard_ICE();
-            var nombre = ObjICE?.FullName?.Trim();
 
             RefrescarRutasCommand = new Command(RefrescarRutas);
             ConsultarMasRutasCommand = new Command(ConsultarMasRutas);
@@ -583,7 +582,6 @@ namespace StoreExecution.ViewModels
                 {
                     ObjICE = App.DbUtiles.GetTB_MyDashboard_ICE();
                 }
-                var nombre = ObjICE?.FullName?.Trim();
                 if (notas != null)
                 {
                     this.Categories.Clear();

@@ -110,7 +110,6 @@ namespace StoreExecution.Views.UserControls
 		{
 			vm.BreadCrumbs = bc;
 			vm.LastUpdate = DateTime.Now.ToString("dd-MMM");
-			string lastTime = DateTime.Now.ToString("hh-mm");
 		}
 
         public void OcultarNotificaciones()
