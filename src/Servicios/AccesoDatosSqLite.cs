@@ -2384,7 +2384,7 @@ namespace StoreExecution.Servicios
                 try
                 {
                     string sqlquery = "select* from TB_Filtro where Type = '13' order by CAST(Id_Torlelin as INTEGER) desc limit 1";
-                    val = m_conexion.Query<TB_Filtro>(sqlquery).FirstOrDefault();
+                    val = m_conexion.Query<TB_Filtro>(sqlquery).FirstOrDefault() ?? val;
 
                 }
                 catch (Exception)
@@ -2911,7 +2911,7 @@ namespace StoreExecution.Servicios
                                 break;
                         }
 
-                        if (!string.IsNullOrEmpty(col) && !System.Text.RegularExpressions.Regex.IsMatch(col, "^[A-Za-z_][A-Za-z0-9_]*$"))
+                        if (string.IsNullOrEmpty(col) || !System.Text.RegularExpressions.Regex.IsMatch(col, "^[A-Za-z_][A-Za-z0-9_]*$"))
                         {
                             col = "FechaAuditoria";
                         }
@@ -2965,7 +2965,7 @@ namespace StoreExecution.Servicios
                 }
             }
 
-            if (lst.Count == 0)
+            if (lst == null || lst.Count == 0)
                 lst = new List<TB_MyDashboard_Auditorias>() { dummyTBMyDashboardAuditorias };
 
             return lst;
@@ -2993,7 +2993,7 @@ namespace StoreExecution.Servicios
             }
             catch (Exception er)
             {
-                Console.Write(er.Message);
+                throw;
             }
 
             //Retorno resultado

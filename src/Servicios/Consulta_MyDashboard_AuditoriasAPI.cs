@@ -35,7 +35,7 @@ namespace StoreExecution.Servicios
 
                 _Result = await Post(UrlServicio, _tokenId, _objRequest);
 
-                if (_Result != null &&  !string.IsNullOrEmpty(_Result))
+                if (_Result != null &&  !string.IsNullOrEmpty(_Result) && _Result != "Error de servidor")
                 {
                     Request_My_Dashborad_Auditorias _objCOnsulta = Request_My_Dashborad_Auditorias.FromJson(_Result.ToString());
                     if (_objCOnsulta?.Result != null)

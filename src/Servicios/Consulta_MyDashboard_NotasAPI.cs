@@ -92,7 +92,7 @@ namespace StoreExecution.Servicios
             }
             catch (Exception ex)
             {
-                Console.Write(ex.Message);
+                throw;
             }
             return "OK";
         }

@@ -72,7 +72,7 @@ namespace StoreExecution.Servicios
             }
             catch (Exception ex)
             {
-                Console.Write(ex.Message);
+                throw;
             }
             return "OK";
         }

@@ -82,7 +82,7 @@ namespace StoreExecution.Servicios
             }
             catch (Exception ex)
             {
-                Console.Write(ex.Message);
+                throw;
             }
         }
     }

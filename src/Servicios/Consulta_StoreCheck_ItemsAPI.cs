@@ -34,18 +34,18 @@ namespace StoreExecution.Servicios
                     {
                         Mt_PersisteTB_StoreCheck_Items(_objCOnsulta.Result.Detalle.List);
                     }
+                }
+                else
+                {
+                    if (string.IsNullOrEmpty(_Result))
+                    {
+                        App.MensajeGlobal = "No hay datos para consultar.";
+                    }
                     else
                     {
-                        if (string.IsNullOrEmpty(_Result))
+                        if (_Result.Contains("Error"))
                         {
-                            App.MensajeGlobal = "No hay datos para consultar.";
-                        }
-                        else
-                        {
-                            if (_Result.Contains("Error"))
-                            {
-                                App.MensajeGlobal = "No hay conexión a internet. Verifique su red de datos";
-                            }
+                            App.MensajeGlobal = "No hay conexión a internet. Verifique su red de datos";
                         }
                     }
                 }
@@ -79,7 +79,7 @@ namespace StoreExecution.Servicios
             }
             catch (Exception ex)
             {
-                Console.Write(ex.Message);
+                throw;
             }
             return "OK";
         }

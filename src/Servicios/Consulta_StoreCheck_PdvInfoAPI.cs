@@ -57,18 +57,18 @@ namespace StoreExecution.Servicios
                         App.DbUtiles.LimpiarTB_StoreCheck_PDVInfo();
                         App.DbUtiles.Mt_Insert_TB_StoreCheck_PDVInfo(_ObjPdvInfo);
                     }
+                }
+                else
+                {
+                    if (string.IsNullOrEmpty(_Result))
+                    {
+                        App.MensajeGlobal = "No hay datos para consultar.";
+                    }
                     else
                     {
-                        if (string.IsNullOrEmpty(_Result))
+                        if (_Result.Contains("Error"))
                         {
-                            App.MensajeGlobal = "No hay datos para consultar.";
-                        }
-                        else
-                        {
-                            if (_Result.Contains("Error"))
-                            {
-                                App.MensajeGlobal = "No hay conexión a internet. Verifique su red de datos";
-                            }
+                            App.MensajeGlobal = "No hay conexión a internet. Verifique su red de datos";
                         }
                     }
                 }

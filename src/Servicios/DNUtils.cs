@@ -240,7 +240,7 @@ namespace StoreExecution.Servicios
 
         public static String FirstCharToUpper(this String input)
         {
-            if (!string.IsNullOrEmpty(input))
+            if (!string.IsNullOrWhiteSpace(input))
             {
                 input = input.Trim();
                 switch (input)

@@ -155,7 +155,7 @@ namespace StoreExecution.Servicios
                             }
                         }
                     }
-                    await PostSemaforsInfo();
+                    return await PostSemaforsInfo();
                 }
                 catch (Exception ex)
                 {
@@ -186,6 +186,7 @@ namespace StoreExecution.Servicios
                     BarBackgroundColor = Color.FromHex("#0D5CAB"),
                 };
                 DNUtils.Notificar("Es necesario iniciar session de nuevo, para actualizar el origen de los semaforos", 5);
+                return null;
             }
 
             _Result = await Post(UrlServicio, _tokenId, _objRequest);

@@ -58,8 +58,8 @@ namespace StoreExecution.Servicios
             {
                 try
                 {
-                    App.DbUtiles.LimpiarTB_Notificacion();
                     var ResultadoNotificaciones = RequestNotificacion.FromJson(_Result.ToString());
+                    App.DbUtiles.LimpiarTB_Notificacion();
                     if (ResultadoNotificaciones != null)
                     {
                         if (ResultadoNotificaciones.Result?.Length > 0)

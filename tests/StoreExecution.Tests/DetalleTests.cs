@@ -141,6 +141,10 @@ namespace StoreExecution.Tests
             await Buscar("12345678901");
             Assert.Contains("[Alert] Store Execution: Número de interview no válido para consulta.", Telefono.Pantalla());
             Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().Single().Nombre);
+            // An id the server doesn't know: the no-data message, and the detail stays.
+            await Buscar("999");
+            Assert.Contains("[Alert] Store Execution: No hay datos para consultar.", Telefono.Pantalla());
+            Assert.Equal("Supermercado Laureles", App.DbUtiles.GetTB_StoreCheck_PDVInfoAll().Single().Nombre);
             await Entorno.Tocar("IcoFiltro");
             Assert.True(vm.PopupBuscarVisible);
             Assert.Null(Telefono.Escribir("txtBuscar", "1012001"));
