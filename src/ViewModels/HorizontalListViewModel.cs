@@ -136,6 +136,7 @@ namespace StoreExecution.ViewModels
 
         void PintarStack()
         {
+            Children.Remove(ItemsStackLayout);
             ItemsStackLayout = new StackLayout()
             {
                 Orientation = ListOrientation,
@@ -145,6 +146,7 @@ namespace StoreExecution.ViewModels
 
             };
             Children.Add(ItemsStackLayout);
+            SetItems(ItemsSource);
             UpdateChildrenLayout();
         }
 

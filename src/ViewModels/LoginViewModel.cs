@@ -238,11 +238,11 @@ namespace StoreExecution.ViewModels
                         using (WebClient wc = new WebClient())
                         {
 
-                            _ArrFoto = wc.DownloadData(responseUser.User.PhotoUrl);
+                            _ArrFoto = await wc.DownloadDataTaskAsync(responseUser.User.PhotoUrl);
                         }
 
-                        var fotoStream = new MemoryStream(_ArrFoto);
-                        FotoUsuario = ImageSource.FromStream(() => { return fotoStream; });
+                        var foto = _ArrFoto;
+                        FotoUsuario = ImageSource.FromStream(() => { return new MemoryStream(foto); });
                     }
                     Request_DatosUsuario objDatosUsuario = Request_DatosUsuario.FromJson(responseUser.User.Setting);
                     if (objDatosUsuario != null)
@@ -290,6 +290,8 @@ namespace StoreExecution.ViewModels
                 {
                     if ((e as Amazon.Runtime.AmazonServiceException).ErrorCode == "UserNotFoundException" || (e as Amazon.Runtime.AmazonServiceException).ErrorCode == "NotAuthorizedException")
                         DisplayInvalidLoginPrompt();
+                    else
+                        Servicios.DNUtils.Mensaje(e.Message);
                 }
                 else if (e.Message != null)
                     DisplayInvalidLoginPrompt();

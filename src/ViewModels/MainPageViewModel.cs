@@ -23,6 +23,7 @@ namespace StoreExecution.ViewModels
             catch (Exception ex)
             {
                 Console.Write(ex);
+                throw;
             }
         }
         #endregion

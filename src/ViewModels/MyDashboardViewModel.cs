@@ -343,7 +343,7 @@ namespace StoreExecution.ViewModels
             }
             if (auditorias)
             {
-                if (AuditoriasInfo?.Count > 0)
+                if (AuditoriasInfo != null)
                 {
                     filtroPaginado.Pagina = (Convert.ToInt32(Math.Ceiling(AuditoriasInfo.Count / Convert.ToDouble(200)))) + 1;
                     filtroPaginado.CantidadRegistros = 200;
@@ -481,6 +481,7 @@ namespace StoreExecution.ViewModels
             catch (Exception ex)
             {
                 System.Console.Write(ex.Message);
+                return ex.Message.ToString();
             }
             return "OK";
         }
@@ -541,7 +542,7 @@ namespace StoreExecution.ViewModels
                 else
                 {
                     TBMyDashboardRutas = new ObservableCollection<TB_MyDashboard_Rutas>();
-                    this.lVerNotaICE = false;
+                    this.LVerNotaICE = false;
                 }
                 XMostrarAlertas = App.DbUtiles.Mt_ManejaAlertas();
                 CantidadRutasGrid = $"# items cargados {TBMyDashboardRutas.Count}";

@@ -120,6 +120,7 @@ namespace StoreExecution.ViewModels
             catch (Exception ex)
             {
                 Console.Write(ex.Message);
+                return ex.Message.ToString();
             }
             return "OK";
         }

@@ -93,7 +93,7 @@ namespace StoreExecution.ViewModels
             }
             catch (Exception ex)
             {
-
+                DNUtils.Mensaje(ex.Message);
             }
         }
         ObservableCollection<PhotoDetails> GetPhotoDetails()
@@ -121,7 +121,7 @@ namespace StoreExecution.ViewModels
             }
             catch (Exception ex)
             {
-                
+                throw;
             }
 
             return Photos;

@@ -232,12 +232,12 @@ namespace StoreExecution.ViewModels
                             KeyValuePair<string, string> valorPadre = DiccionarioSeleccionados.Where(p => p.Key == fil.ParentType).FirstOrDefault();
                             string idPadre = valorPadre.Value;
                             listaFiltros = App.DbUtiles.ObtenerFiltros_x_ParentId(fil.ObjectType, Convert.ToInt32(idPadre));
-                            filtro.DataSource = listaFiltros;
 
                             if (listaFiltros?.Count == 0)
                             {
                                 listaFiltros = App.DbUtiles.CargarListaFiltrosHomologada(fil.ID, fil.ObjectType);
                             }
+                            filtro.DataSource = listaFiltros;
                         }
 
                         filtro.SelectedItem = listaFiltros.Find(p => p.Id_Torlelin == fil.ValorSeleccionado);
@@ -266,6 +266,7 @@ namespace StoreExecution.ViewModels
             catch (Exception ex)
             {
                 System.Console.Write(ex.Message);
+                DNUtils.Mensaje(ex.Message);
             }
         }
 
@@ -393,6 +394,7 @@ namespace StoreExecution.ViewModels
             catch (Exception ex)
             {
                 System.Console.Write(ex.Message);
+                DNUtils.Mensaje(ex.Message);
             }
         }
 

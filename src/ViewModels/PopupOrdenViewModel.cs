@@ -144,6 +144,7 @@ namespace StoreExecution.ViewModels
             catch (Exception ex)
             {
                 Console.Write(ex.Message);
+                throw;
             }
         }
 

@@ -108,8 +108,8 @@ namespace StoreExecution.ViewModels
         {
             if (App.CurrentUser.Usu_Foto != null && App.CurrentUser.Usu_Foto.Length > 0)
             {
-                var image = new MemoryStream(App.CurrentUser.Usu_Foto);
-                FotoUsuario = ImageSource.FromStream(() => { return image; });
+                var image = App.CurrentUser.Usu_Foto;
+                FotoUsuario = ImageSource.FromStream(() => { return new MemoryStream(image); });
             }
             else
                 FotoUsuario = ImageSource.FromFile("male.png");
@@ -135,8 +135,8 @@ namespace StoreExecution.ViewModels
         {
             if (App.CurrentUser.Usu_Foto != null && App.CurrentUser.Usu_Foto.Length > 0)
             {
-                var image = new MemoryStream(App.CurrentUser.Usu_Foto);
-                FotoUsuarioPreview = ImageSource.FromStream(() => { return image; });
+                var image = App.CurrentUser.Usu_Foto;
+                FotoUsuarioPreview = ImageSource.FromStream(() => { return new MemoryStream(image); });
             }
             else
                 FotoUsuarioPreview = ImageSource.FromFile("male.png");
@@ -153,7 +153,7 @@ namespace StoreExecution.ViewModels
                     NuevaFotoPerfil = file.GetStream();
                     using (var memoryStream = new MemoryStream())
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var copia = file.GetStream()) copia.CopyTo(memoryStream);
                         BytesFoto = memoryStream.ToArray();
                     }
                 }
@@ -176,7 +176,7 @@ namespace StoreExecution.ViewModels
                     NuevaFotoPerfil = file.GetStream();
                     using (var memoryStream = new MemoryStream())
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var copia = file.GetStream()) copia.CopyTo(memoryStream);
                         BytesFoto = memoryStream.ToArray();
                     }
                 }
@@ -206,8 +206,8 @@ namespace StoreExecution.ViewModels
                             usuario.Usu_Foto = BytesFoto;
                             App.CurrentUser.Usu_Foto = BytesFoto;
 
-                            var image = new MemoryStream(BytesFoto);
-                            FotoUsuario = ImageSource.FromStream(() => { return image; });
+                            var image = BytesFoto;
+                            FotoUsuario = ImageSource.FromStream(() => { return new MemoryStream(image); });
                             App.DbUtiles.Mt_Update_TB_Usuario(usuario);
 
                             NuevaFotoPerfil.Dispose();
@@ -219,6 +219,7 @@ namespace StoreExecution.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    DNUtils.Mensaje("No fue posible guardar la foto");
                     Console.WriteLine(ex);
                     return;
                 }

@@ -225,6 +225,7 @@ namespace StoreExecution.ViewModels
             catch(Exception ex)
             {
                 Console.Write(ex.Message);
+                return ex.Message.ToString();
             }
             return "OK";
         }
@@ -275,7 +276,7 @@ namespace StoreExecution.ViewModels
                
 
                 Cargado = true;
-                var pdvInfo = App.DbUtiles.GetTB_StoreCheck_PDVInfoById(1);
+                var pdvInfo = App.DbUtiles.GetTB_StoreCheck_PDVInfoById(1) ?? new TB_StoreCheck_PDVInfo() { Nombre = "No hay datos" };
                 var FiltroCanal = App.DbUtiles.GetFiltrosAll().Where(p => p.Name == pdvInfo.Canal).FirstOrDefault();
                 if (FiltroCanal != null)
                 { 

@@ -27,8 +27,7 @@ namespace StoreExecution.Tests
 
         static async Task<byte[]> Bytes(ImageSource imagen)
         {
-            var flujo = await Assert.IsType<StreamImageSource>(imagen).Stream(CancellationToken.None);
-            flujo.Position = 0;
+            using var flujo = await Assert.IsType<StreamImageSource>(imagen).Stream(CancellationToken.None);
             using var copia = new MemoryStream();
             await flujo.CopyToAsync(copia);
             return copia.ToArray();
@@ -46,6 +45,8 @@ namespace StoreExecution.Tests
             Assert.Contains(servidor.Datos.Usuarios.First(u => u.Correo == Cuenta.Ana).Nombre, pantalla);
             Assert.Contains(Cuenta.Ana, pantalla);
             var vm = Assert.IsType<ProfileViewModel>(Telefono.PaginaActual().BindingContext);
+            Assert.Equal(await FotoDelServidor(Cuenta.Ana), await Bytes(vm.FotoUsuario));
+            // The view loads its source again (a new page, a redraw): the same photo.
             Assert.Equal(await FotoDelServidor(Cuenta.Ana), await Bytes(vm.FotoUsuario));
         }
 

@@ -81,6 +81,8 @@ namespace StoreExecution.Tests
             Assert.Equal("Reporte General", Telefono.PaginaActual().Title);
             Assert.Equal(new[] { "", "Indicadores", "Canales" }, Reporte().Categories.Select(c => c.Name));
             Assert.Equal(NotasAna, Notas());
+            // Each tile list (vertical, and the horizontal ones in it) lays its tiles out in a single stack.
+            Assert.All(Pasos.Buscar<HorizontalListViewModel>(((ContentPage)Telefono.PaginaActual()).Content), l => Assert.Single(l.Children));
 
             // A launch with no connection and data of two days ago: the saved tiles, the toast, the date in red, and no
             // endless retry of the default query.
