@@ -32,7 +32,7 @@ namespace StoreExecution.Code
 
             try
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                if (!CrossMedia.Current.IsPickPhotoSupported)
                     return null;
 
                 file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions() 

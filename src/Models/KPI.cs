@@ -39,7 +39,7 @@ namespace StoreExecution.Models
 
         public override bool Equals(object obj)
         {
-            KPI kpi = (KPI)obj;
+            KPI kpi = obj as KPI;
 
             if (kpi == null)
                 return false;

@@ -65,6 +65,7 @@ namespace StoreExecution.Views
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                DNUtils.Mensaje(ex.Message);
             }
         }
 

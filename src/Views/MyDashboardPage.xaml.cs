@@ -165,9 +165,9 @@ namespace StoreExecution.Views
                     await Navigation.PushModalAsync(_objPopup);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                DNUtils.Mensaje(ex.Message);
             }
         }
 
@@ -193,9 +193,9 @@ namespace StoreExecution.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                DNUtils.Mensaje(ex.Message);
             }
 
             if (App.MensajeGlobal.Contains("No hay datos para"))

@@ -63,6 +63,7 @@ namespace StoreExecution.Views
             catch (Exception ex)
             {
                 Console.Write(ex.Message);
+                DNUtils.Mensaje(ex.Message);
             }
         }
 
@@ -133,6 +134,7 @@ namespace StoreExecution.Views
             catch (Exception ex)
             {
                 Console.Write(ex.Message);
+                DNUtils.Mensaje(ex.Message);
             }
         }
 
@@ -155,6 +157,7 @@ namespace StoreExecution.Views
             catch (Exception ex)
             {
                 Console.Write(ex.Message);
+                DNUtils.Mensaje(ex.Message);
             }
 
             if (App.MensajeGlobal.Contains("No hay datos para"))
@@ -174,9 +177,9 @@ namespace StoreExecution.Views
                 vm.IsVisiblePDVCant = true;
                 vm.MT_RefrescarBreadCrumb(_NombrePantalla);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Console.Write(ex.Message);
             }
         }
 

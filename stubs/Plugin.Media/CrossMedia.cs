@@ -48,6 +48,8 @@ namespace Plugin.Media
 
         public bool IsTakePhotoSupported => true;
 
+        public bool IsPickPhotoSupported => true;
+
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options)
         {
             return Task.FromResult(CurrentPhoto());

@@ -27,6 +27,7 @@ namespace StoreExecution.Views.Popups
             catch (Exception ex)
             {
                 Console.Write(ex.Message);
+                Servicios.DNUtils.Mensaje(ex.Message);
             }
         }
 	}

@@ -34,6 +34,7 @@ namespace StoreExecution.Views.Popups
             }catch(Exception ex)
             {
                 Console.Write(ex.Message);
+                throw;
             }
             var gesture = new TapGestureRecognizer();
             gesture.Tapped += Objgesture_Tapped;
